@@ -57,7 +57,7 @@ namespace SolroNix.Core
                 // Escaping keeps characters such as '&' or spaces in the search term from breaking
                 // the query string; null is sent as an empty input.
                 var encodedSearchterm = Uri.EscapeDataString(searchTerm ?? string.Empty);
-                var urlString = string.Format("https://maps.googleapis.com/maps/api/place/autocomplete/json?key=YOUR_GOOGLE_API_KEY&input={0}&types=establishment&components=country:MY", encodedSearchterm);
+                var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/place/autocomplete/json?key=YOUR_GOOGLE_API_KEY&input={0}&types=establishment&components=country:MY", encodedSearchterm);
                 var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;
@@ -120,7 +120,7 @@ namespace SolroNix.Core
                 // Unlike the other requests, the search term is inserted without escaping and no
                 // key parameter is sent, so spaces, '&' or '#' in the address change the query
                 // string.
-                var urlString = string.Format("https://maps.googleapis.com/maps/api/geocode/json?address={0}&components=country:MY", searchTerm);
+                var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/geocode/json?address={0}&components=country:MY", searchTerm);
                 var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;
@@ -187,7 +187,7 @@ namespace SolroNix.Core
             {
                 // A null id becomes an empty placeid parameter instead of throwing here.
                 var encodedSearchterm = Uri.EscapeDataString(searchTerm ?? string.Empty);
-                var urlString = string.Format("https://maps.googleapis.com/maps/api/place/details/json?key=YOUR_GOOGLE_API_KEY&placeid={0}", encodedSearchterm);
+                var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/place/details/json?key=YOUR_GOOGLE_API_KEY&placeid={0}", encodedSearchterm);
                 var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;
@@ -223,7 +223,7 @@ namespace SolroNix.Core
                 // Coordinates go through string.Format with the current culture, so a locale with
                 // a comma decimal separator would give "1,5,103,7"; the origin and destination are
                 // not escaped.
-                var urlString = string.Format("https://maps.googleapis.com/maps/api/directions/json?origin={0}&destination={1}&mode={2}&key=YOUR_GOOGLE_API_KEY", convertedOrigin, convertedDestination , convertedMode);
+                var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/directions/json?origin={0}&destination={1}&mode={2}&key=YOUR_GOOGLE_API_KEY", convertedOrigin, convertedDestination , convertedMode);
                 var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;

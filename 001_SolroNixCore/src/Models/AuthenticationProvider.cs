@@ -7,6 +7,7 @@ namespace SolroNix.Core.Models
     {
         Google = 1,
         Facebook = 2,
-        Web = 3
+        Web = 3,
+        Microsoft = 4
     }
 }

@@ -1,4 +1,3 @@
-using SQLite.Net.Attributes;
 
 namespace SolroNix.Core.Models
 {

@@ -16,15 +16,15 @@ namespace SolroNix.Core.Repositories
     /// </summary>
     public interface INewsRepository
     {
-        Task<IEnumerable<News>> All();
+        Task<IEnumerable<Models.News>> All();
         /// <summary>
         /// Func predicates cannot be translated to a query, so they run over items in memory.
         /// </summary>
-        Task<IEnumerable<News>> FindAsync(Func<News, bool> predicatepredicate);
-        Task<News> Get(Func<News, bool> identifier);
-        Task<News> Update(News item);
-        Task Delete(News item);
-        Task<News> Add(News item);
-        News Selected { get; set; }
+        Task<IEnumerable<Models.News>> FindAsync(Func<Models.News, bool> predicatepredicate);
+        Task<Models.News> Get(Func<Models.News, bool> identifier);
+        Task<Models.News> Update(Models.News item);
+        Task Delete(Models.News item);
+        Task<Models.News> Add(Models.News item);
+        Models.News Selected { get; set; }
     }
 }

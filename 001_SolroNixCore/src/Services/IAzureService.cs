@@ -1,7 +1,6 @@
 using Microsoft.WindowsAzure.MobileServices;
 using System.Threading.Tasks;
 using SolroNix.Core.Services;
-using Cirrious.MvvmCross.Platform;
 using SolroNix.Core.ViewModels;
 
 namespace SolroNix.Core.Services

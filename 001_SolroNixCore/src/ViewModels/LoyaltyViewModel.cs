@@ -1,4 +1,3 @@
-using Cirrious.CrossCore.Plugins;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using SolroNix.Core.Models;
 using SolroNix.Core.Repositories;

@@ -17,7 +17,7 @@ namespace SolroNix.Droid.Services
     /// </summary>
     public class AzureService : IAzureService
     {
-        private const string ApplicationUri = "https://transit-service.example/";
+        private static string ApplicationUri { get { return ServiceSettings.TransitUrl; } }
 
         private const string ApplicationAccessKey = "<application-access-key>";
 

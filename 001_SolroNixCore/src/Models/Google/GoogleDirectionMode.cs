@@ -6,6 +6,7 @@ namespace SolroNix.Core.Models.Google
     public enum GoogleDirectionMode 
     {
         Driving = 1,
-        Walking = 2
+        Walking = 2,
+        Transit = 3
     }
 }

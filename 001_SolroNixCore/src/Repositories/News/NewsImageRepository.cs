@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Cirrious.CrossCore;
 using SolroNix.Core.Models;
+using SolroNix.Core.Services;
 
 namespace SolroNix.Core.Repositories.News
 {
@@ -7,5 +12,20 @@ namespace SolroNix.Core.Repositories.News
 	/// </summary>
 	public class NewsImageRepository: BaseRepository<NewsImage>
     {
+        public override async Task PullAsync()
+        {
+            try
+            {
+                var azure = Mvx.Resolve<IAzureService>();
+                var images = await azure.Client.InvokeApiAsync<IEnumerable<NewsImage>>("NewsImage", System.Net.Http.HttpMethod.Get, new Dictionary<string, string>());
+
+                await DeleteAllAsync();
+                await InsertAllAsync(images);
+            }
+            catch (Exception ex)
+            {
+                AsyncErrorHandler.HandleException(ex);
+            }
+        }
 	}
 }

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Cirrious.CrossCore;
-using Cirrious.CrossCore.Exceptions;
 using Cirrious.CrossCore.Platform;
 using Microsoft.WindowsAzure.MobileServices;
 using SolroNix.Core.Models;

@@ -61,7 +61,7 @@ namespace SolroNix.Core.ViewModels.Authentication
                 // Provider values are saved before the server call so Settings holds them even if
                 // "userInfo" fails.
                 Settings.AuthToken = _azureService.User.MobileServiceAuthenticationToken;
-                Settings.AuthProvider = (int) AuthProvider.Facebook;
+                Settings.AuthProvider = (int) AuthenticationProvider.Facebook;
                 Settings.AuthId = _azureService.User.UserId;
                 await LoginAndGetUserInfo(MobileServiceAuthenticationProvider.Facebook);
                 IsBusy = false;
@@ -85,7 +85,7 @@ namespace SolroNix.Core.ViewModels.Authentication
             if (_azureService.User != null)
             {
                 Settings.AuthToken = _azureService.User.MobileServiceAuthenticationToken;
-                Settings.AuthProvider = (int) AuthProvider.Google;
+                Settings.AuthProvider = (int) AuthenticationProvider.Google;
                 Settings.AuthId = _azureService.User.UserId;
                 await LoginAndGetUserInfo(MobileServiceAuthenticationProvider.Google);
             }

@@ -19,8 +19,8 @@ namespace SolroNix.Core.ViewModels.Event
             _webBrowserTask = webBrowserTask;
         }
 
-        EventPast _item;
-        public EventPast Item
+        Models.EventPast _item;
+        public Models.EventPast Item
         {
             get { return _item; }
             set

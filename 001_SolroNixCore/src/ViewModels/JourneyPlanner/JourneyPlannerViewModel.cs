@@ -73,7 +73,7 @@ namespace SolroNix.Core.ViewModels.JourneyPlanner
 
                 // The placeholders are not in argument order: {2} is the key and {3} is the
                 // departure time, so keep the string.Format arguments in line with these indexes.
-                var url = "http://dev.virtualearth.net/REST/v1/Routes/transit?wp.0={0}&wp.1={1}&dateTime={3}&timeType=departure&routeAttributes=routePath&key={2}";
+                var url = ServiceSettings.BingUrl + "/REST/v1/Routes/transit?wp.0={0}&wp.1={1}&dateTime={3}&timeType=departure&routeAttributes=routePath&key={2}";
                 url = string.Format(url, oloc, dloc, "YOUR_BING_MAPS_KEY", time);
 
                 var client = new HttpClient();

@@ -255,7 +255,7 @@ namespace SolroNix.Droid.Views.Bus
                 var url =
                     string.Format(
                         CultureInfo.InvariantCulture,
-                        "https://maps.googleapis.com/maps/api/directions/json?origin={0},{1}&destination={2},{3}&waypoints={4}&key=YOUR_GOOGLE_MAPS_API_KEY",
+                        SolroNix.Core.ServiceSettings.GoogleUrl + "/maps/api/directions/json?origin={0},{1}&destination={2},{3}&waypoints={4}&key=YOUR_GOOGLE_MAPS_API_KEY",
                         origin.Latitude, origin.Longitude, destination.Latitude, destination.Longitude, waypointsCombined);
 
                 HttpClient httpClient = new HttpClient();

@@ -1,0 +1,9 @@
+namespace SolroNix.Core.Models
+{
+    /// <summary>
+    /// A bus operator.
+    /// </summary>
+    public class BusOperator : BaseModel
+    {
+    }
+}

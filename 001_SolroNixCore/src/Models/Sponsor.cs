@@ -1,0 +1,9 @@
+namespace SolroNix.Core.Models
+{
+    /// <summary>
+    /// A sponsor.
+    /// </summary>
+    public class Sponsor : BaseModel
+    {
+    }
+}
