@@ -85,6 +85,10 @@ namespace SolroNix.Droid
             Cirrious.MvvmCross.Plugins.DownloadCache.PluginLoader.Instance.EnsureLoaded();
             Cirrious.MvvmCross.Plugins.File.PluginLoader.Instance.EnsureLoaded();
             Cirrious.MvvmCross.Plugins.Json.PluginLoader.Instance.EnsureLoaded();
+            Cirrious.MvvmCross.Plugins.Messenger.PluginLoader.Instance.EnsureLoaded();
+            Cirrious.MvvmCross.Plugins.WebBrowser.PluginLoader.Instance.EnsureLoaded();
+            Acr.MvvmCross.Plugins.UserDialogs.PluginLoader.Instance.EnsureLoaded();
+            Acr.MvvmCross.Plugins.BarCodes.PluginLoader.Instance.EnsureLoaded();
             // Registered before the base call, so insights can be resolved once startup finishes.
             Mvx.RegisterSingleton<IAppInsightsService>(new AppInsights());
             base.InitializeLastChance();

@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Support.V4.App;
 using Android.Support.V4.View;
 using Android.Support.V4.Widget;
@@ -16,7 +15,6 @@ using DK.Ostebaronen.Droid.ViewPagerIndicator;
 using SolroNix.Core;
 using SolroNix.Core.ViewModels;
 using SolroNix.Droid.Adapters;
-using SolroNix.Core.Enum;
 
 namespace SolroNix.Droid.Views
 {

@@ -8,7 +8,6 @@ namespace SolroNix.Droid.Views
 
     using Cirrious.MvvmCross.Droid.Fragging;
     using Cirrious.MvvmCross.Droid.Fragging.Fragments;
-    using Cirrious.MvvmCross.Droid.Fragging.EventBroadcasting;
     using Cirrious.MvvmCross.ViewModels;
 
     /// <summary>

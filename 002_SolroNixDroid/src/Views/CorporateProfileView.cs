@@ -1,14 +1,12 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V7.App;
 
 using Cirrious.CrossCore;
-using Cirrious.MvvmCross.ExtensionMethods;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using Cirrious.MvvmCross.Droid;
@@ -18,7 +16,6 @@ using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using SolroNix.Core;
 using SolroNix.Core.ViewModels;
 using SolroNix.Core.Models;
-using SolroNix.Core.ViewBinding;
 
 namespace SolroNix.Droid.Views
 {

@@ -1,13 +1,11 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
 
 using Cirrious.CrossCore;
-using Cirrious.MvvmCross.ExtensionMethods;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using Cirrious.MvvmCross.Droid;
@@ -17,7 +15,6 @@ using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using SolroNix.Core;
 using SolroNix.Core.ViewModels;
 using SolroNix.Core.Models;
-using SolroNix.Core.ViewBinding;
 using Android.Support.V7.App;
 
 namespace SolroNix.Droid.Views

@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.Graphics;
 using Android.Net;
 using Android.OS;
-using Android.Runtime;
 using Android.Support.V7.App;
 using Android.Text;
 using Android.Util;

@@ -2,7 +2,6 @@ using System;
 
 using Android.App;
 using Android.OS;
-using Android.Runtime;
 using Android.Support.V7.App;
 using Android.Text;
 using Android.Util;

@@ -5,7 +5,6 @@ using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -17,7 +16,6 @@ using System.Net.Http;
 
 
 using Cirrious.CrossCore;
-using Cirrious.MvvmCross.ExtensionMethods;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Droid;
 using Cirrious.MvvmCross.Droid.Fragging;
@@ -27,7 +25,6 @@ using Acr.UserDialogs;
 using SolroNix.Core;
 using SolroNix.Core.ViewModels.BusRoute;
 using SolroNix.Core.Models;
-using SolroNix.Core.ViewBinding;
 using SolroNix.Core.Services;
 using Android.Support.V4.Widget;
 using Android.Support.V7.App;

@@ -5,7 +5,6 @@ namespace SolroNix.Droid.Views.Bus
     using Android.OS; 
     using Android.Views; 
     using Android.Gms.Maps;
-    using Android.Runtime;
 
     using Cirrious.MvvmCross.Binding.BindingContext;
     using Cirrious.MvvmCross.Binding.Droid.BindingContext;

@@ -7,7 +7,6 @@ using Android.Gms.Maps.Model;
 using Android.Graphics;
 using Android.Locations;
 using Android.OS;
-using Android.Runtime;
 using Android.Support.V7.App;
 using Android.Util;
 using Android.Views;

@@ -2,7 +2,6 @@ using System;
 
 using Android.App;
 using Android.Content;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
@@ -10,7 +9,6 @@ using Android.OS;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Converters;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using Cirrious.MvvmCross.ExtensionMethods;
 using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using Cirrious.MvvmCross.ViewModels;
 
@@ -23,7 +21,6 @@ using SolroNix.Core;
 using SolroNix.Core.ViewModels;
 using SolroNix.Core.Services;
 using SolroNix.Core.Models;
-using SolroNix.Core.ViewBinding;
 
 namespace SolroNix.Droid.Views.Bus
 {

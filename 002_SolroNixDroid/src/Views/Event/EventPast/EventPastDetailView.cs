@@ -1,20 +1,17 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables;
 using Android.Graphics;
-using Android.Provider;
 using Android.Support.V7.App;
 
 using System.Reactive.Linq;
 using System.Net.Http;
 
 using Cirrious.CrossCore;
-using Cirrious.MvvmCross.ExtensionMethods;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using Cirrious.MvvmCross.Droid;
@@ -28,9 +25,7 @@ using Acr.UserDialogs;
 
 using SolroNix.Core;
 using SolroNix.Core.ViewModels.Event;
-using SolroNix.Core.ViewModels.Display;
 using SolroNix.Core.Models;
-using SolroNix.Core.ViewBinding;
 using SolroNix.Core.Services;
 using Cirrious.MvvmCross.Droid.Views;
 

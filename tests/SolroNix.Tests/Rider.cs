@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.App;
+using SolroNix.Services;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SolroNix.Tests
+{
+    /// <summary>
+    /// One rider's run: the services stand-in on a free loopback port with the settings pointed at
+    /// it, a fresh data folder, and the app started through the device as the start program does.
+    /// </summary>
+    public sealed class Rider : IDisposable
+    {
+        readonly Microsoft.AspNetCore.Builder.WebApplication _services;
+
+        public Rider()
+        {
+            _services = ServicesHost.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            _services.StartAsync().GetAwaiter().GetResult();
+            var url = _services.Urls.First();
+            Environment.SetEnvironmentVariable("SOLRONIX_TRANSIT_URL", url);
+            Environment.SetEnvironmentVariable("SOLRONIX_GOOGLE_URL", url);
+            Environment.SetEnvironmentVariable("SOLRONIX_BING_URL", url);
+            DataDir = Path.Combine(Path.GetTempPath(), "solronix-test-" + Guid.NewGuid().ToString("N"));
+            Screen = Start();
+        }
+
+        public string DataDir { get; }
+
+        public Store Store => ServicesHost.Store;
+
+        public Device Device { get; private set; }
+
+        /// <summary>The screen printed after the last command.</summary>
+        public string Screen { get; private set; }
+
+        /// <summary>Runs device commands in turn; returns the last screen.</summary>
+        public string Run(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Screen = Device.Run(command);
+            }
+
+            return Screen;
+        }
+
+        /// <summary>Closes the app and opens it again on the same data folder.</summary>
+        public string Restart()
+        {
+            Device.Stop();
+            return Screen = Start();
+        }
+
+        string Start()
+        {
+            Device = Device.Start(DataDir, typeof(SolroNix.Droid.SplashScreen).Assembly);
+            return Device.Screen();
+        }
+
+        public void Dispose()
+        {
+            Device?.Stop();
+            _services.StopAsync().GetAwaiter().GetResult();
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
+    }
+}
