@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 
 using Cirrious.MvvmCross.Binding.BindingContext;
-using Cirrious.MvvmCross.Droid.Fragging;
 
 using DK.Ostebaronen.Droid.ViewPagerIndicator;
 

@@ -6,7 +6,6 @@ namespace SolroNix.Droid.Views
     using Android.App;
     using Android.OS;
 
-    using Cirrious.MvvmCross.Droid.Fragging;
     using Cirrious.MvvmCross.Droid.Fragging.Fragments;
     using Cirrious.MvvmCross.ViewModels;
 

@@ -265,68 +265,6 @@ namespace Cirrious.MvvmCross.Droid.Views
     }
 }
 
-namespace Cirrious.MvvmCross.Droid.Fragging
-{
-    using Android.OS;
-    using Android.Views;
-    using Cirrious.MvvmCross.Binding.BindingContext;
-    using Cirrious.MvvmCross.Binding.Droid.BindingContext;
-    using Cirrious.MvvmCross.Droid.Views;
-    using Cirrious.MvvmCross.ViewModels;
-
-    /// <summary>
-    /// A support-fragment host activity with a view model.
-    /// </summary>
-    public class MvxFragmentActivity : Android.Support.V4.App.FragmentActivity, IMvxBindingContextOwner
-    {
-        public MvxFragmentActivity()
-        {
-            BindingContext = new MvxBindingContext();
-        }
-
-        public IMvxBindingContext BindingContext { get; set; }
-
-        public object DataContext
-        {
-            get { return BindingContext.DataContext; }
-            set { BindingContext.DataContext = value; }
-        }
-
-        public IMvxViewModel ViewModel
-        {
-            get { return DataContext as IMvxViewModel; }
-            set { DataContext = value; }
-        }
-
-        public View BindingInflate(int resourceId, ViewGroup viewGroup)
-        {
-            return MvxAndroidBindingContextHelpers.BindingInflate(this, resourceId, viewGroup);
-        }
-
-        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>() where TTarget : class, IMvxBindingContextOwner
-        {
-            return new MvxFluentBindingDescriptionSet<TTarget, TSource>((TTarget)(object)this);
-        }
-
-        public override void SetContentView(int layoutResID)
-        {
-            SetContentView(BindingInflate(layoutResID, null));
-        }
-
-        protected override void OnCreate(Bundle bundle)
-        {
-            ViewModel = ViewModel ?? MvxAndroidViewPresenter.LoadViewModel(this);
-            base.OnCreate(bundle);
-        }
-
-        protected override void OnDestroy()
-        {
-            BindingContext.ClearAllBindings();
-            base.OnDestroy();
-        }
-    }
-}
-
 namespace Cirrious.MvvmCross.Droid.Fragging.Fragments
 {
     using Android.Views;

@@ -4,7 +4,6 @@ using Android.Support.V7.App;
 using Android.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
-using Cirrious.MvvmCross.Droid.Fragging;
 using SolroNix.Core;
 using SolroNix.Core.ViewModels.BusRoute;
 

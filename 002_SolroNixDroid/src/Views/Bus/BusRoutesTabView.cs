@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 
 using Cirrious.MvvmCross.Binding.BindingContext;
-using Cirrious.MvvmCross.Droid.Fragging;
 using Cirrious.MvvmCross.ViewModels;
 
 using DK.Ostebaronen.Droid.ViewPagerIndicator;

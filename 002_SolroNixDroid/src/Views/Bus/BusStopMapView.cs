@@ -13,7 +13,6 @@ using Android.Views;
 using Android.Widget;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
-using Cirrious.MvvmCross.Droid.Fragging;
 using Cirrious.MvvmCross.Plugins.Location;
 using Java.Lang;
 using SolroNix.Core;
