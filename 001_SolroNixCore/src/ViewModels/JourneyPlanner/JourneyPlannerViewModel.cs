@@ -130,6 +130,7 @@ namespace SolroNix.Core.ViewModels.JourneyPlanner
                 var origin = new GeoPlaceResult();
                 origin.Name = "Your Location";
                 _searchInputService.Origin = origin;
+                OriginName = origin.Name;
             }
 
             _locationService.Start();    
@@ -243,7 +244,7 @@ namespace SolroNix.Core.ViewModels.JourneyPlanner
         private async Task<Address> GetDetailsAsync(string id)
         {
             var encode = WebUtility.HtmlEncode(id);
-            var url = "https://maps.googleapis.com/maps/api/place/details/json?key=YOUR_GOOGLE_PLACES_KEY&placeid={0}";
+            var url = ServiceSettings.GoogleUrl + "/maps/api/place/details/json?key=YOUR_GOOGLE_PLACES_KEY&placeid={0}";
             url = string.Format(url, encode);
 
             var client = new HttpClient();
