@@ -65,6 +65,8 @@ namespace SolroNix.Core.ViewModels.Event
         {
             var inMemoryService = Mvx.Resolve<IInMemoryService>();
             inMemoryService.EventDto = theEvent;   
+            // TicketViewModel reads the current row of the Event table.
+            _repository.SetCurrentAsync(theEvent.Id).Wait();
             ShowViewModel<EventUpcomingDetailViewModel>();
         }
 
@@ -76,6 +78,7 @@ namespace SolroNix.Core.ViewModels.Event
                 // HideLoading is only reached on success.
                 _userDialogs.ShowLoading("Loading...");
                 var items = await _repository.GetUpcomingEvents();
+                await _repository.PullAsync();
                 _userDialogs.HideLoading();
                 // A fresh collection replaces the old one so the Items change notification fires
                 // once; adding to it afterwards relies on collection change events for each item.
@@ -104,6 +107,7 @@ namespace SolroNix.Core.ViewModels.Event
             try
             {
                 var items = await _repository.ReloadUpcomingEvents();
+                await _repository.PullAsync();
 
                 Items = new ObservableCollection<EventDto>();
 
