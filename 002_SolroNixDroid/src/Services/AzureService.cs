@@ -99,6 +99,9 @@ namespace SolroNix.Droid.Services
             // Uses the client made by the last read of Client; if Client was never read, _client
             // is null here.
             _client.Logout();
+            // The held user goes too, so no later read of Client or User brings back the expired
+            // token.
+            _user = null;
         }
     }
 }
