@@ -349,7 +349,7 @@ namespace Android.Widget
         {
             if (SelectedItemPosition == InvalidPosition && Adapter != null && Adapter.Count > 0)
             {
-                Device.Current.Loop.Post(() => SetSelection(0), 0);
+                Device.Current.Loop.Post(() => { if (SelectedItemPosition == InvalidPosition) SetSelection(0); }, 0);
             }
         }
     }

@@ -47,8 +47,6 @@ namespace SolroNix.Core.ViewModels.Authentication
         {
             InitGenders();
             InitStates();
-            // InitStates is async void and has not necessarily added anything yet, so States[0]
-            // can throw on an empty collection; the indexer runs before any await result is seen.
             State = States[0];
             PopulateCities();
             InitForm();
@@ -242,11 +240,12 @@ namespace SolroNix.Core.ViewModels.Authentication
            
         }
 
-        private async void InitStates()
+        private void InitStates()
         {
             
             var repo = new StateRepository();
-            var states = await repo.AllAsync();
+            // Blocks until all states are loaded, because Load reads States[0] right after this.
+            var states = repo.AllAsync().Result;
             foreach (var item in states)
             {
                 States.Add(new State{Id = item.Id, Title = item.Title});
