@@ -14,7 +14,8 @@ namespace SolroNix.Tests
         static Rider SignedIn()
         {
             var rider = new Rider();
-            rider.Run("tap emailLogin", "type email aisyah@example.com", "type password ride1234", "tap login", "home", "tap accountHeader");
+            rider.SignIn();
+            rider.Run("home", "tap accountHeader");
             return rider;
         }
 

@@ -7,14 +7,12 @@ namespace SolroNix.Tests
 {
     public class BackgroundTests
     {
-        static readonly string[] SignIn = { "tap emailLogin", "type email aisyah@example.com", "type password ride1234", "tap login" };
-
         [Fact]
         public void LaterFixesArePostedWithStoredUsername()
         {
             using (var rider = new Rider())
             {
-                rider.Run(SignIn);
+                rider.SignIn();
                 rider.Run("location 1.55 110.34", "location 1.56 110.35", "location 1.57 110.36");
 
                 Assert.Equal(2, rider.Store.Locations.Count);
@@ -42,7 +40,7 @@ namespace SolroNix.Tests
         {
             using (var rider = new Rider())
             {
-                rider.Run(SignIn);
+                rider.SignIn();
                 var screen = rider.Restart();
                 Assert.Contains("Push tags: userid:acc-aisyah, postcode:81100", screen);
 
@@ -69,7 +67,7 @@ namespace SolroNix.Tests
         {
             using (var rider = new Rider())
             {
-                rider.Run(SignIn);
+                rider.SignIn();
                 rider.Store.Tokens.Clear();
                 var screen = rider.Run("location 1.55 110.34", "location 1.56 110.35");
 

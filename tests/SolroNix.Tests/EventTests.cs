@@ -81,7 +81,7 @@ namespace SolroNix.Tests
         {
             using (var rider = new Rider())
             {
-                rider.Run("tap emailLogin", "type email aisyah@example.com", "type password ride1234", "tap login");
+                rider.SignIn();
                 rider.Run("menu Events", "item eventUpcomingListview 0");
                 Assert.Contains("Toast: CheckPoint Scan Success", rider.Run("scan EV-HERITAGE", "tap scanCheckPoint"));
                 var stored = Assert.Single(rider.Store.CheckPoints);

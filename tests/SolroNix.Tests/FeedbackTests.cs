@@ -9,7 +9,7 @@ namespace SolroNix.Tests
         {
             using (var rider = new Rider())
             {
-                rider.Run("tap emailLogin", "type email aisyah@example.com", "type password ride1234", "tap login");
+                rider.SignIn();
                 var screen = rider.Run("menu Feedback", "type description The JL1 was on time", "tap submit");
 
                 Assert.Contains("Toast: Successfully submitted your feedback", screen);

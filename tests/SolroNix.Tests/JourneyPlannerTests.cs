@@ -11,7 +11,8 @@ namespace SolroNix.Tests
     {
         static void SignInAt(Rider rider, string lat, string lng)
         {
-            rider.Run("tap emailLogin", "type email aisyah@example.com", "type password ride1234", "tap login", "location " + lat + " " + lng);
+            rider.SignIn();
+            rider.Run("location " + lat + " " + lng);
         }
 
         [Fact]

@@ -49,6 +49,12 @@ namespace SolroNix.Tests
             return Screen;
         }
 
+        /// <summary>Logs in with the seeded email account from the sign-in screen.</summary>
+        public string SignIn()
+        {
+            return Run("tap emailLogin", "type email aisyah@example.com", "type password ride1234", "tap login");
+        }
+
         /// <summary>Closes the app and opens it again on the same data folder.</summary>
         public string Restart()
         {

@@ -10,7 +10,7 @@ namespace SolroNix.Tests
             using (var rider = new Rider())
             {
                 Assert.Contains("Log In or Sign Up", rider.Screen);
-                rider.Run("tap emailLogin", "type email aisyah@example.com", "type password ride1234", "tap login");
+                rider.SignIn();
                 Assert.Contains("Journey Planner", rider.Screen);
 
                 var screen = rider.Restart();
