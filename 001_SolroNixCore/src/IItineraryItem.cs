@@ -39,7 +39,7 @@ namespace SolroNix.Core
 				var minutes = Convert.ToInt32(travelDuration);
 				var seconds = minutes % 60;
 				var hours = minutes / 60;
-				// Bing gives seconds: 125 gives "2:5m" (2 min 5 s). The remainder is not zero-padded.
+				// Example: 125 gives "2:5m". The remainder is not zero-padded.
 				return hours + ":" + seconds + "m";
 			}
 		}
