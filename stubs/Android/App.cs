@@ -23,7 +23,6 @@ namespace Android.App
 
         /// <summary>The app's Resource class; found by name when not set.</summary>
         public static Type ResourceType { get; set; }
-        public override Context ApplicationContext => this;
     }
 
     /// <summary>An activity; the device creates it, drives its lifecycle and keeps the activity stack.</summary>
@@ -46,7 +45,6 @@ namespace Android.App
         public Intent Intent { get; set; }
         public virtual string Title { get; set; }
         public bool IsFinishing { get; internal set; }
-        public bool IsDestroyed => LifeState < 0;
         public Window Window => _window ?? (_window = new Window(this));
         public LayoutInflater LayoutInflater => _inflater ?? (_inflater = LayoutInflater.From(this));
         public ActionBar ActionBar => _actionBar ?? (_actionBar = new ActionBar(this));
@@ -66,18 +64,6 @@ namespace Android.App
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public View FindViewById(int id) => ContentRoot.FindViewById(id);
-
-        public void RunOnUiThread(Action action)
-        {
-            if (Device.Current.IsUiThread)
-            {
-                action();
-            }
-            else
-            {
-                Device.Current.Loop.Post(action, 0);
-            }
-        }
 
         public virtual void Finish()
         {
@@ -99,7 +85,6 @@ namespace Android.App
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
-        protected virtual void OnSaveInstanceState(Bundle outState) { }
 
         /// <summary>Tells added fragments the activity's state (fragment states: 0..4).</summary>
         internal virtual void DispatchFragments(int fragmentState) { }
@@ -291,8 +276,6 @@ namespace Android.App
         public bool IsShowing { get; private set; } = true;
         internal bool HomeAsUp { get; private set; }
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => HomeAsUp = showHomeAsUp;
-        public void Show() => IsShowing = true;
-        public void Hide() => IsShowing = false;
     }
 
     /// <summary>The app's Resource class read by reflection: names to values and back, per kind
@@ -462,8 +445,6 @@ namespace Android
         {
             public const int Home = 16908332;
             public const int Content = 16908290;
-            public const int List = 16908298;
-            public const int Text1 = 16908308;
         }
     }
 }

@@ -8,7 +8,6 @@ namespace Android.Content
     using System.Text.Json;
     using Android.App;
     using Android.Content.Res;
-    using Android.Locations;
     using Android.OS;
     using Android.Views;
     using Android.Views.InputMethods;
@@ -20,7 +19,6 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string LocationService = "location";
         public const string LayoutInflaterService = "layout_inflater";
-        public virtual Context ApplicationContext => Application.Context;
         public virtual Resources Resources => Resources.Shared;
 
         public virtual Java.Lang.Object GetSystemService(string name)
@@ -40,11 +38,6 @@ namespace Android.Content
             Device.Current.StartActivity(intent);
         }
 
-        public void StartActivity(Type type)
-        {
-            StartActivity(new Intent(this, type));
-        }
-
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
         {
             return new SharedPreferences(name);
@@ -61,12 +54,6 @@ namespace Android.Content
         public Intent(string action)
         {
             Action = action;
-        }
-
-        public Intent(string action, Android.Net.Uri uri)
-        {
-            Action = action;
-            Data = uri;
         }
 
         public Intent(Context packageContext, Type type)
@@ -88,31 +75,13 @@ namespace Android.Content
             return this;
         }
 
-        public Intent SetFlags(ActivityFlags flags)
-        {
-            Flags = flags;
-            return this;
-        }
-
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
-
         private Bundle Put()
         {
             return _extras ?? (_extras = new Bundle());
         }
 
         public Intent PutExtra(string name, string value) { Put().PutString(name, value); return this; }
-        public Intent PutExtra(string name, int value) { Put().PutInt(name, value); return this; }
-        public Intent PutExtra(string name, bool value) { Put().PutBoolean(name, value); return this; }
-        public Intent PutExtras(Bundle extras) { Put().PutAll(extras); return this; }
-        public bool HasExtra(string name) => _extras != null && _extras.ContainsKey(name);
         public string GetStringExtra(string name) => _extras?.GetString(name);
-        public int GetIntExtra(string name, int defaultValue) => _extras == null ? defaultValue : _extras.GetInt(name, defaultValue);
-        public bool GetBooleanExtra(string name, bool defaultValue) => _extras == null ? defaultValue : _extras.GetBoolean(name, defaultValue);
     }
 
     [Flags]
@@ -120,15 +89,11 @@ namespace Android.Content
     {
         ClearTask = 0x8000,
         ClearTop = 0x4000000,
-        NewTask = 0x10000000,
-        SingleTop = 0x20000000,
-        NoHistory = 0x40000000,
     }
 
     public enum FileCreationMode
     {
         Private = 0,
-        Append = 32768,
     }
 
     /// <summary>Android's SharedPreferences.</summary>
@@ -140,11 +105,6 @@ namespace Android.Content
 
         int GetInt(string key, int defValue);
 
-
-
-        bool GetBoolean(string key, bool defValue);
-
-
         ISharedPreferencesEditor Edit();
     }
 
@@ -155,17 +115,7 @@ namespace Android.Content
 
         ISharedPreferencesEditor PutInt(string key, int value);
 
-
-
-        ISharedPreferencesEditor PutBoolean(string key, bool value);
-
-        ISharedPreferencesEditor Remove(string key);
-
-        ISharedPreferencesEditor Clear();
-
         bool Commit();
-
-        void Apply();
     }
 
     /// <summary>Preferences kept as a JSON map in shared_prefs/NAME.json under the personal folder, read
@@ -197,7 +147,6 @@ namespace Android.Content
         public bool Contains(string key) => Read().ContainsKey(key);
         public string GetString(string key, string defValue) => Read().TryGetValue(key, out var v) ? v : defValue;
         public int GetInt(string key, int defValue) => Get(key) is string v ? int.Parse(v, Inv) : defValue;
-        public bool GetBoolean(string key, bool defValue) => Get(key) is string v ? bool.Parse(v) : defValue;
         public ISharedPreferencesEditor Edit() => new SharedPreferences(Path.GetFileNameWithoutExtension(_path));
 
         private ISharedPreferencesEditor Add(Action<Dictionary<string, string>> edit)
@@ -208,9 +157,6 @@ namespace Android.Content
 
         public ISharedPreferencesEditor PutString(string key, string value) => Add(d => { if (value == null) d.Remove(key); else d[key] = value; });
         public ISharedPreferencesEditor PutInt(string key, int value) => Add(d => d[key] = value.ToString(Inv));
-        public ISharedPreferencesEditor PutBoolean(string key, bool value) => Add(d => d[key] = value.ToString());
-        public ISharedPreferencesEditor Remove(string key) => Add(d => d.Remove(key));
-        public ISharedPreferencesEditor Clear() => Add(d => d.Clear());
 
         public bool Commit()
         {
@@ -224,8 +170,6 @@ namespace Android.Content
                 return true;
             }
         }
-
-        public void Apply() => Commit();
     }
 
     /// <summary>Android's BroadcastReceiver.</summary>
@@ -248,17 +192,12 @@ namespace Android.Content.PM
 {
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1,
-        Sensor = 4,
     }
 }
 
 namespace Android.Content.Res
 {
-    using Android.Graphics;
-    using Android.Graphics.Drawables;
     using Android.Util;
 
     /// <summary>The app's resources: display metrics and the app's Resource class lookups.</summary>
@@ -267,10 +206,6 @@ namespace Android.Content.Res
         internal static readonly Resources Shared = new Resources();
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
 
-        public int GetIdentifier(string name, string defType, string defPackage)
-        {
-            return Android.App.ResourceTable.Find(defType, name) ?? 0;
-        }
     }
 }
 
@@ -282,8 +217,6 @@ namespace Android.Util
         public int WidthPixels { get; set; } = 1080;
         public int HeightPixels { get; set; } = 1920;
         public float Density { get; set; } = 3f;
-        public float ScaledDensity { get; set; } = 3f;
-        public int DensityDpi { get; set; } = 480;
     }
 
     /// <summary>A layout element's attributes; names are matched by local name, namespaces ignored.</summary>
@@ -319,7 +252,6 @@ namespace Android.Net
 
     public enum ConnectivityType
     {
-        Mobile = 0,
         Wifi = 1,
     }
 
@@ -332,7 +264,6 @@ namespace Android.Net
     public class NetworkInfo : Java.Lang.Object
     {
         public bool IsConnected => true;
-        public bool IsConnectedOrConnecting => true;
         public bool IsRoaming => false;
         public ConnectivityType Type => ConnectivityType.Wifi;
     }

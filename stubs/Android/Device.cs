@@ -87,7 +87,6 @@ namespace Android.App
         public static Device Current { get; private set; }
         public string DataDir { get; }
         public Assembly AppAssembly { get; }
-        public bool IsUiThread => Loop.IsUiThread;
 
         /// <summary>Whether the network reports connected (true unless a test says otherwise).</summary>
         public bool Connected { get; set; } = true;
@@ -103,8 +102,6 @@ namespace Android.App
             }
         }
 
-        public IReadOnlyList<string> Toasts { get { lock (_gate) { return _toasts.ToList(); } } }
-        public IReadOnlyList<string> OpenedPages { get { lock (_gate) { return _pages.ToList(); } } }
         public IReadOnlyList<DeviceDialog> Dialogs { get { lock (_gate) { return _dialogs.ToList(); } } }
 
         /// <summary>The progress or HUD text shown, null when none is.</summary>
@@ -231,16 +228,8 @@ namespace Android.App
         }
 
         public void Post(Action action) => Loop.Post(action, 0);
-        public void Invoke(Action action) => Loop.Invoke(action);
 
-        public T Invoke<T>(Func<T> func)
-        {
-            var result = default(T);
-            Loop.Invoke(() => result = func());
-            return result;
-        }
-
-        /// <summary>A shown view by id name or by its text (call on the UI thread or through Invoke).</summary>
+        /// <summary>A shown view by id name or by its text (call on the UI thread).</summary>
         public View FindView(string idOrText) => ById(idOrText) ?? ByText(idOrText, true) ?? ByText(idOrText, false);
 
         /// <summary>Waits until the UI queue is empty and no work has run for 300 ms (20 s at most).</summary>

@@ -26,7 +26,6 @@ namespace Android.Graphics
         private int[] Pixels => _pixels ?? (_pixels = new int[Width * Height]);
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, null);
         internal static Bitmap FromResource(int width, int height, string name) => new Bitmap(width, height, name);
-        public int GetPixel(int x, int y) => Pixels[y * Width + x];
         public void SetPixel(int x, int y, int color) => Pixels[y * Width + x] = color;
 
         public void GetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
@@ -106,11 +105,8 @@ namespace Android.Graphics
 
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
-        public static Color Red => new Color(unchecked((int)0xFFFF0000));
-        public static Color Green => new Color(unchecked((int)0xFF00FF00));
         public static Color Blue => new Color(unchecked((int)0xFF0000FF));
         public static Color Gray => new Color(unchecked((int)0xFF888888));
-        public static Color Transparent => new Color(0);
         public static explicit operator int(Color color) => color._argb;
         public int ToArgb() => _argb;
         public override string ToString() => "#" + _argb.ToString("X8");
@@ -119,8 +115,6 @@ namespace Android.Graphics
 
 namespace Android.Graphics.Drawables
 {
-    using Android.Content.Res;
-
     public class Drawable : Java.Lang.Object
     {
         internal virtual string Describe() => "drawable";
@@ -133,9 +127,6 @@ namespace Android.Graphics.Drawables
             Bitmap = bitmap;
         }
 
-        public BitmapDrawable(Resources res, Bitmap bitmap)
-            : this(bitmap) { }
-
         public Bitmap Bitmap { get; }
         internal override string Describe() => Bitmap?.ToString();
     }
@@ -144,7 +135,6 @@ namespace Android.Graphics.Drawables
 namespace ZXing
 {
     using Android.Graphics;
-    using ZXing.Common;
     using ZXing.Rendering;
 
     /// <summary>ZXing's Android writer: ZXing.Net encodes, the matrix becomes a black-on-white Bitmap.</summary>

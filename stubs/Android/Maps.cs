@@ -51,16 +51,13 @@ namespace Android.Gms.Maps
         public void OnResume() { }
         public void OnPause() { }
         public void OnLowMemory() { }
-        public void OnSaveInstanceState(Bundle outState) { }
         public void OnDestroy() => Device.Current?.Maps.Remove(_map);
     }
 
     /// <summary>A map fragment showing a map view.</summary>
     public class SupportMapFragment : Android.Support.V4.App.Fragment
     {
-        public static SupportMapFragment NewInstance() => new SupportMapFragment();
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new MapView(Activity);
-        public void GetMapAsync(IOnMapReadyCallback callback) => Device.Current.Loop.Post(() => ((MapView)View).GetMapAsync(callback), 0);
     }
 
     public class UiSettings : Java.Lang.Object
@@ -106,12 +103,6 @@ namespace Android.Gms.Maps
 
         public void MoveCamera(CameraUpdate update) => update.Apply(this);
         public void AnimateCamera(CameraUpdate update) => update.Apply(this);
-
-        public void Clear()
-        {
-            Markers.Clear();
-            Polylines.Clear();
-        }
 
         public void SetOnMyLocationChangeListener(IOnMyLocationChangeListener listener) => _myLocationListener = listener;
 
@@ -174,7 +165,6 @@ namespace Android.Gms.Maps.Model
     using System.Collections.Generic;
     using System.Globalization;
     using Android.App;
-    using Android.Graphics;
 
     public class LatLng : Java.Lang.Object
     {
@@ -272,7 +262,6 @@ namespace Android.Gms.Maps.Model
     public static class BitmapDescriptorFactory
     {
         public static BitmapDescriptor FromResource(int resourceId) => new BitmapDescriptor(ResourceTable.Name("drawable", resourceId) ?? resourceId.ToString());
-        public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor("default");
     }
 
     public class MarkerOptions : Java.Lang.Object
@@ -337,7 +326,6 @@ namespace Android.Gms.Maps.Model
 
         public IList<LatLng> Points { get; set; }
         public int Color { get; set; }
-        public void Remove() => _map.Polylines.Remove(this);
     }
 }
 
@@ -357,18 +345,12 @@ namespace Android.Locations
         public string Provider { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double Altitude { get; set; }
         public float Accuracy { get; set; }
-        public float Bearing { get; set; }
-        public float Speed { get; set; }
         public long Time { get; set; }
     }
 
     public enum Availability
     {
-        OutOfService = 0,
-        TemporarilyUnavailable = 1,
-        Available = 2,
     }
 
     public interface ILocationListener
@@ -386,12 +368,8 @@ namespace Android.Locations
     public class LocationManager : Java.Lang.Object
     {
         public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
-        public const string PassiveProvider = "passive";
         private readonly List<ILocationListener> _listeners = new List<ILocationListener>();
-        private Location _last;
         internal LocationManager() { }
-        public bool IsProviderEnabled(string provider) => true;
 
         public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
         {
@@ -412,11 +390,8 @@ namespace Android.Locations
             }
         }
 
-        public Location GetLastKnownLocation(string provider) => _last;
-
         internal void Deliver(Location location)
         {
-            _last = location;
             List<ILocationListener> listeners;
             lock (_listeners)
             {

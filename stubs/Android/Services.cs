@@ -10,8 +10,6 @@ namespace AndroidHUD
 
     public enum MaskType
     {
-        None = 1,
-        Clear = 2,
         Black = 3,
     }
 
@@ -42,8 +40,6 @@ namespace Koush
             imageView.SetImageDrawable(null);
             imageView.Url = url;
         }
-
-        public static void SetUrlDrawable(ImageView imageView, string url, int defaultResource) => SetUrlDrawable(imageView, url);
     }
 }
 
@@ -115,7 +111,6 @@ namespace Gcm
 
 namespace WindowsAzure.Messaging
 {
-    using System.Collections.Generic;
     using Android.App;
     using Android.Content;
 

@@ -8,7 +8,6 @@ namespace Android.Support.V4.App
     using System.Linq;
     using Android.App;
     using Android.Content;
-    using Android.Content.Res;
     using Android.OS;
     using Android.Views;
 
@@ -23,18 +22,11 @@ namespace Android.Support.V4.App
         internal int ContainerId { get; set; }
         internal bool MenuVisible { get; private set; } = true;
         public FragmentActivity Activity { get; internal set; }
-        public Context Context => Activity;
-        public Resources Resources => Activity?.Resources ?? Resources.Shared;
-        public FragmentManager FragmentManager => Manager;
         public FragmentManager ChildFragmentManager => _child ?? (_child = new FragmentManager(null, this, State));
-        public Fragment ParentFragment => Manager?.ParentFragment;
         public View View { get; internal set; }
-        public int Id => ContainerId;
         public string Tag { get; internal set; }
-        public Bundle Arguments { get; set; }
         public bool HasOptionsMenu { get; set; }
         public virtual bool UserVisibleHint { get; set; } = true;
-        public bool IsAdded => Manager != null && Manager.Added.Contains(this);
         public virtual void SetMenuVisibility(bool menuVisible) => MenuVisible = menuVisible;
         public void StartActivity(Intent intent) => Activity.StartActivity(intent);
 
@@ -103,9 +95,7 @@ namespace Android.Support.V4.App
         internal Fragment ParentFragment { get; }
         private FragmentActivity Host => _activity ?? ParentFragment.Activity;
         public int BackStackEntryCount => _backStack.Count;
-        public IList<Fragment> Fragments => Added.ToList();
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-        public Fragment FindFragmentById(int id) => Added.LastOrDefault(f => f.ContainerId == id);
         public Fragment FindFragmentByTag(string tag) => Added.LastOrDefault(f => f.Tag == tag);
         public void PopBackStack() => Enqueue(() => Pop());
 
@@ -327,11 +317,8 @@ namespace Android.Support.V4.App
             return this;
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Op(Add_, containerViewId, fragment, null);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Op(Add_, containerViewId, fragment, tag);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Op(Replace_, containerViewId, fragment, null);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op(Replace_, containerViewId, fragment, tag);
-        public FragmentTransaction Remove(Fragment fragment) => Op(Remove_, fragment.ContainerId, fragment, null);
 
         public FragmentTransaction AddToBackStack(string name)
         {
@@ -344,8 +331,6 @@ namespace Android.Support.V4.App
             _manager.Enqueue(() => _manager.Execute(this));
             return 0;
         }
-
-        public int CommitAllowingStateLoss() => Commit();
     }
 
     /// <summary>A pager adapter whose pages are fragments added to the given manager in the pager.</summary>
@@ -441,7 +426,6 @@ namespace Android.Support.V4.View
         public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object) { }
         public virtual void FinishUpdate(ViewGroup container) { }
         public abstract bool IsViewFromObject(View view, Java.Lang.Object @object);
-        public virtual void NotifyDataSetChanged() => Pager?.Populate();
     }
 
     /// <summary>Shows one page of its adapter at a time; every page is built (as with a large
@@ -451,7 +435,6 @@ namespace Android.Support.V4.View
         private readonly List<Java.Lang.Object> _items = new List<Java.Lang.Object>();
         private PagerAdapter _adapter;
         private int _current;
-        public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int OffscreenPageLimit { get; set; } = 1;
 
@@ -530,9 +513,7 @@ namespace Android.Support.V4.Widget
     {
         public const int LockModeUnlocked = 0;
         public const int LockModeLockedClosed = 1;
-        public const int LockModeLockedOpen = 2;
         private readonly HashSet<View> _open = new HashSet<View>();
-        public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         internal int LockMode { get; private set; }
         internal IEnumerable<View> Drawers => Children.Skip(1);
@@ -552,8 +533,6 @@ namespace Android.Support.V4.Widget
             _open.Add(drawerView);
         }
 
-        public void OpenDrawer(int gravity) => OpenDrawer(Drawers.FirstOrDefault());
-
         public void CloseDrawer(View drawerView)
         {
             _open.Remove(drawerView);
@@ -565,7 +544,6 @@ namespace Android.Support.V4.Widget
     /// <summary>Pull-to-refresh: the device's "refresh" command raises Refresh.</summary>
     public class SwipeRefreshLayout : ViewGroup
     {
-        public SwipeRefreshLayout(Context context) : base(context) { }
         public SwipeRefreshLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler Refresh;
         public bool Refreshing { get; set; }
@@ -582,9 +560,7 @@ namespace Android.Support.V7.App
 {
     using Android.App;
     using Android.Support.V4.App;
-    using Android.Support.V4.Widget;
     using Android.Support.V7.Widget;
-    using Android.Views;
 
     /// <summary>An AppCompat activity: a support action bar, optionally shown by a toolbar.</summary>
     public class AppCompatActivity : FragmentActivity
@@ -629,7 +605,6 @@ namespace Android.Support.V7.Widget
     /// <summary>A toolbar standing for the action bar.</summary>
     public class Toolbar : ViewGroup
     {
-        public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Title { get; set; }
     }
@@ -645,7 +620,6 @@ namespace DK.Ostebaronen.Droid.ViewPagerIndicator
     /// <summary>Tabs for a ViewPager's pages, titled by its adapter.</summary>
     public class TabPageIndicator : HorizontalScrollView
     {
-        public TabPageIndicator(Context context) : base(context) { }
         public TabPageIndicator(Context context, IAttributeSet attrs) : base(context, attrs) { }
         internal ViewPager Pager { get; private set; }
 
@@ -656,6 +630,5 @@ namespace DK.Ostebaronen.Droid.ViewPagerIndicator
         }
 
         public void SetViewPager(ViewPager view) => Pager = view;
-        public void NotifyDataSetChanged() { }
     }
 }

@@ -22,15 +22,6 @@ namespace Android.Views
         Gone = 8,
     }
 
-    [Flags]
-    public enum GravityFlags
-    {
-        Left = 3,
-        Right = 5,
-        Start = 8388611,
-        End = 8388613,
-    }
-
     /// <summary>Android's ViewParent.</summary>
     public interface IViewParent
     {
@@ -75,12 +66,6 @@ namespace Android.Views
         public void SetBackgroundDrawable(Drawable background) => Background = background;
         public virtual bool RequestFocus() => true;
 
-        public bool Post(Action action)
-        {
-            Device.Current.Loop.Post(action, 0);
-            return true;
-        }
-
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public View FindViewById(int id) => id == NoId ? null : FindViewTraversal(id);
         internal virtual View FindViewTraversal(int id) => id == Id ? this : null;
@@ -97,9 +82,7 @@ namespace Android.Views
         public ViewGroup(Context context, IAttributeSet attrs)
             : base(context, attrs) { }
 
-        public int ChildCount => _children.Count;
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
-        public int IndexOfChild(View child) => _children.IndexOf(child);
         public virtual void AddView(View child) => AddView(child, -1);
 
         public virtual void AddView(View child, int index)
@@ -365,21 +348,14 @@ namespace Android.Views.InputMethods
 
     public enum ImeAction
     {
-        Unspecified = 0,
-        None = 1,
         Go = 2,
-        Search = 3,
-        Send = 4,
         Next = 5,
         Done = 6,
-        Previous = 7,
     }
 
     public enum HideSoftInputFlags
     {
         None = 0,
-        ImplicitOnly = 1,
-        NotAlways = 2,
     }
 
     /// <summary>The soft keyboard: there is none, so hiding it does nothing.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for Android.Widget (text, edit, button, image, list and spinner views with their adapters,
-// layouts, toasts) and Android.Text (Html.FromHtml, text change events).
+// layouts) and Android.Text (Html.FromHtml, text change events).
 namespace Android.Widget
 {
     using System;
@@ -28,9 +28,7 @@ namespace Android.Widget
 
         public enum BufferType
         {
-            Normal,
             Spannable,
-            Editable,
         }
 
         /// <summary>Android's TextView.OnEditorActionListener.</summary>
@@ -100,20 +98,17 @@ namespace Android.Widget
 
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class Button : TextView
     {
-        public Button(Context context) : base(context) { }
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     /// <summary>An image view; keeps what it shows.</summary>
     public class ImageView : View
     {
-        public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Drawable Drawable { get; private set; }
 
@@ -131,28 +126,9 @@ namespace Android.Widget
         internal string Describe() => Url != null ? "url " + Url : Drawable?.Describe();
     }
 
-    public class ImageButton : ImageView
-    {
-        public ImageButton(Context context) : base(context) { }
-        public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class ProgressBar : View
-    {
-        public ProgressBar(Context context) : base(context) { }
-        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class LinearLayout : ViewGroup
     {
-        public LinearLayout(Context context) : base(context) { }
         public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context) { }
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class FrameLayout : ViewGroup
@@ -161,15 +137,8 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class ScrollView : FrameLayout
-    {
-        public ScrollView(Context context) : base(context) { }
-        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class HorizontalScrollView : FrameLayout
     {
-        public HorizontalScrollView(Context context) : base(context) { }
         public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -177,8 +146,6 @@ namespace Android.Widget
     public interface IAdapter
     {
         int Count { get; }
-
-        Java.Lang.Object GetItem(int position);
 
         long GetItemId(int position);
 
@@ -191,7 +158,6 @@ namespace Android.Widget
 
     public interface ISpinnerAdapter : IAdapter
     {
-        View GetDropDownView(int position, View convertView, ViewGroup parent);
     }
 
     /// <summary>Base of list and spinner adapters.</summary>
@@ -199,17 +165,14 @@ namespace Android.Widget
     {
         internal event EventHandler DataSetChanged;
         public abstract int Count { get; }
-        public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
         public virtual void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter
     {
         public abstract T this[int position] { get; }
-        public override Java.Lang.Object GetItem(int position) => this[position] as Java.Lang.Object;
     }
 
     /// <summary>A view showing an adapter's items: item clicks and selection.</summary>
@@ -335,14 +298,12 @@ namespace Android.Widget
 
     public class ListView : AbsListView
     {
-        public ListView(Context context) : base(context, null) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     /// <summary>A spinner: the first item is selected once the adapter has items.</summary>
     public class Spinner : AdapterView<ISpinnerAdapter>
     {
-        public Spinner(Context context) : base(context, null) { }
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         internal override void OnDataSetChanged(object sender, EventArgs e)
@@ -352,26 +313,6 @@ namespace Android.Widget
                 Device.Current.Loop.Post(() => { if (SelectedItemPosition == InvalidPosition) SetSelection(0); }, 0);
             }
         }
-    }
-
-    public enum ToastLength
-    {
-        Short = 0,
-        Long = 1,
-    }
-
-    /// <summary>A toast: shown on the device's next screen print.</summary>
-    public class Toast : Java.Lang.Object
-    {
-        private readonly string _text;
-
-        private Toast(string text)
-        {
-            _text = text;
-        }
-
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
-        public void Show() => Device.Current.ShowToast(_text);
     }
 }
 

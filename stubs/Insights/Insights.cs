@@ -9,9 +9,6 @@ namespace Xamarin
 
     public interface ITrackHandle : IDisposable
     {
-        IDictionary<string, string> Data { get; }
-        void Start();
-        void Stop();
     }
 
     public static class Insights
@@ -19,19 +16,11 @@ namespace Xamarin
         public enum Severity
         {
             Warning,
-            Error,
-            Critical
         }
 
         [Flags]
         public enum CollectionTypes
         {
-            None = 0,
-            HardwareInfo = 1,
-            Jailbroken = 2,
-            Locale = 4,
-            NetworkInfo = 8,
-            OSInfo = 16
         }
 
         public static bool DisableCollection { get; set; }
@@ -104,11 +93,6 @@ namespace Xamarin
             }
 
             public IDictionary<string, string> Data { get; private set; }
-
-            public void Start()
-            {
-                _watch.Start();
-            }
 
             public void Stop()
             {

@@ -13,11 +13,8 @@ namespace Microsoft.WindowsAzure.MobileServices
 
     public enum MobileServiceAuthenticationProvider
     {
-        MicrosoftAccount,
         Google,
-        Twitter,
         Facebook,
-        WindowsAzureActiveDirectory
     }
 
     public class MobileServiceUser

@@ -8,8 +8,7 @@ namespace Acr.UserDialogs
     {
         None,
         Clear,
-        Black,
-        Gradient
+        Black
     }
 
     public class AlertConfig
@@ -25,9 +24,6 @@ namespace Acr.UserDialogs
     /// </summary>
     public interface IProgressDialog : IDisposable
     {
-        string Title { get; set; }
-        bool IsShowing { get; }
-        void Show();
         void Hide();
     }
 

@@ -1,6 +1,6 @@
 // Replacement for MvvmCross's binding contexts and fluent binding sets
 // (Cirrious.MvvmCross.Binding.BindingContext: IMvxBindingContextOwner, IMvxBindingContext,
-// MvxBindingContext, MvxFluentBindingDescriptionSet, MvxFluentBindingDescription, CreateBindingSet).
+// MvxBindingContext, MvxFluentBindingDescriptionSet, MvxFluentBindingDescription).
 namespace Cirrious.MvvmCross.Binding.BindingContext
 {
     using System;
@@ -141,17 +141,6 @@ namespace Cirrious.MvvmCross.Binding.BindingContext
         MvxBinding IMvxFluentBindingDescription.CreateBinding()
         {
             return new MvxBinding(_target, _targetName, _sourcePath, _converter, _converterParameter);
-        }
-    }
-
-    /// <summary>
-    /// CreateBindingSet for any binding-context owner.
-    /// </summary>
-    public static class MvxBindingContextOwnerExtensions
-    {
-        public static MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>(this TTarget target) where TTarget : class, IMvxBindingContextOwner
-        {
-            return new MvxFluentBindingDescriptionSet<TTarget, TSource>(target);
         }
     }
 }

@@ -117,16 +117,11 @@ namespace Cirrious.MvvmCross.Droid.Platform
 
     /// <summary>
     /// Runs the app's setup once per process start; a new application context (a fresh device)
-    /// or Reset() starts a fresh app with an empty container.
+    /// starts a fresh app with an empty container.
     /// </summary>
     public static class MvxAndroidSetupSingleton
     {
         private static Context _initializedFor;
-
-        public static void Reset()
-        {
-            _initializedFor = null;
-        }
 
         public static void EnsureInitialized(Assembly appAssembly)
         {

@@ -154,11 +154,6 @@ namespace Cirrious.MvvmCross.Droid.Views
             return MvxAndroidBindingContextHelpers.BindingInflate(this, resourceId, viewGroup);
         }
 
-        public MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>() where TTarget : class, IMvxBindingContextOwner
-        {
-            return new MvxFluentBindingDescriptionSet<TTarget, TSource>((TTarget)(object)this);
-        }
-
         public override void SetContentView(int layoutResID)
         {
             SetContentView(BindingInflate(layoutResID, null));

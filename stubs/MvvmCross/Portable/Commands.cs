@@ -6,9 +6,6 @@ namespace Cirrious.MvvmCross.ViewModels
 
     public interface IMvxCommand : ICommand
     {
-        void RaiseCanExecuteChanged();
-        void Execute();
-        bool CanExecute();
     }
 
     /// <summary>
@@ -17,18 +14,6 @@ namespace Cirrious.MvvmCross.ViewModels
     public class MvxCommandBase
     {
         public event EventHandler CanExecuteChanged;
-
-        public void RaiseCanExecuteChanged()
-        {
-            MvxNotifyPropertyChanged.OnMainThread(() =>
-            {
-                var handler = CanExecuteChanged;
-                if (handler != null)
-                {
-                    handler(this, EventArgs.Empty);
-                }
-            });
-        }
     }
 
     public class MvxCommand : MvxCommandBase, IMvxCommand
@@ -45,11 +30,6 @@ namespace Cirrious.MvvmCross.ViewModels
         public bool CanExecute(object parameter)
         {
             return _canExecute == null || _canExecute();
-        }
-
-        public bool CanExecute()
-        {
-            return CanExecute(null);
         }
 
         public void Execute(object parameter)
@@ -82,22 +62,12 @@ namespace Cirrious.MvvmCross.ViewModels
             return _canExecute == null || _canExecute(parameter is T ? (T)parameter : default(T));
         }
 
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
         public void Execute(object parameter)
         {
             if (CanExecute(parameter))
             {
                 _execute(parameter is T ? (T)parameter : default(T));
             }
-        }
-
-        public void Execute()
-        {
-            Execute(null);
         }
     }
 }

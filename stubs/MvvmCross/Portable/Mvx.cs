@@ -1,5 +1,5 @@
 // Replacement for MvvmCross's Cirrious.CrossCore IoC (Mvx, MvxSimpleIoCContainer): one static
-// container with singletons, lazy singletons, types and constructor injection.
+// container with singletons, lazy singletons and constructor injection.
 namespace Cirrious.CrossCore.IoC
 {
     using System;
@@ -30,11 +30,6 @@ namespace Cirrious.CrossCore.IoC
         {
             var made = new Lazy<object>(constructor);
             lock (_factories) _factories[type] = () => made.Value;
-        }
-
-        public void RegisterType(Type from, Type to)
-        {
-            lock (_factories) _factories[from] = () => IoCConstruct(to);
         }
 
         public bool CanResolve(Type type)
@@ -136,16 +131,6 @@ namespace Cirrious.CrossCore
             Ioc.RegisterSingleton(typeof(T), () => constructor());
         }
 
-        public static void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-        {
-            Ioc.RegisterType(typeof(TFrom), typeof(TTo));
-        }
-
-        public static void ConstructAndRegisterSingleton<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-        {
-            Ioc.RegisterSingleton(typeof(TFrom), Ioc.IoCConstruct(typeof(TTo)));
-        }
-
         public static T IocConstruct<T>() where T : class
         {
             return (T)Ioc.IoCConstruct(typeof(T));
@@ -154,11 +139,6 @@ namespace Cirrious.CrossCore
         public static object IocConstruct(Type type)
         {
             return Ioc.IoCConstruct(type);
-        }
-
-        public static void Trace(string message, params object[] args)
-        {
-            MvxTrace.Trace(MvxTraceLevel.Diagnostic, message, args);
         }
 
         public static void Warning(string message, params object[] args)

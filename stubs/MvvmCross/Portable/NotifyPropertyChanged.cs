@@ -50,16 +50,5 @@ namespace Cirrious.MvvmCross.ViewModels
                 }
             });
         }
-
-        protected bool SetProperty<T>(ref T storage, T value, string propertyName)
-        {
-            if (Equals(storage, value))
-            {
-                return false;
-            }
-            storage = value;
-            RaisePropertyChanged(propertyName);
-            return true;
-        }
     }
 }

@@ -6,7 +6,6 @@ namespace Cirrious.CrossCore.Platform
 
     public enum MvxTraceLevel
     {
-        Diagnostic,
         Warning,
         Error
     }
@@ -37,11 +36,6 @@ namespace Cirrious.CrossCore.Platform
             {
                 Console.Error.WriteLine("{0}: {1}: {2}", Tag, level, text);
             }
-        }
-
-        public static void Trace(string message, params object[] args)
-        {
-            Trace(MvxTraceLevel.Diagnostic, message, args);
         }
 
         public static void Warning(string message, params object[] args)

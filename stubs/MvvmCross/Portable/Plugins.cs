@@ -6,7 +6,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
     using System.Collections.Generic;
     using System.Linq;
     using Cirrious.CrossCore;
-    using Cirrious.MvvmCross.ViewModels;
 
     public abstract class MvxMessage
     {
@@ -21,7 +20,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
     public enum MvxReference
     {
         Weak,
-        Strong
     }
 
     /// <summary>
@@ -48,8 +46,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
     public interface IMvxMessenger
     {
         MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage;
-        MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage;
-        void Unsubscribe<TMessage>(MvxSubscriptionToken token) where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
     }
 
@@ -64,16 +60,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage
         {
             return Add(typeof(TMessage), m => deliveryAction((TMessage)m));
-        }
-
-        public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage
-        {
-            return Add(typeof(TMessage), m => MvxNotifyPropertyChanged.OnMainThread(() => deliveryAction((TMessage)m)));
-        }
-
-        public void Unsubscribe<TMessage>(MvxSubscriptionToken token) where TMessage : MvxMessage
-        {
-            token.Dispose();
         }
 
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage
@@ -121,12 +107,10 @@ namespace Cirrious.MvvmCross.Plugins.Location
     public enum MvxLocationAccuracy
     {
         Fine,
-        Coarse
     }
 
     public enum MvxLocationTrackingMode
     {
-        Foreground,
         Background
     }
 
@@ -142,8 +126,6 @@ namespace Cirrious.MvvmCross.Plugins.Location
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double? Altitude { get; set; }
-        public double? Accuracy { get; set; }
     }
 
     public class MvxGeoLocation
@@ -160,9 +142,6 @@ namespace Cirrious.MvvmCross.Plugins.Location
     public enum MvxLocationErrorCode
     {
         ServiceUnavailable,
-        PermissionDenied,
-        PositionUnavailable,
-        Timeout
     }
 
     public class MvxLocationError
@@ -182,18 +161,6 @@ namespace Cirrious.MvvmCross.Plugins.Location
         bool Started { get; }
         MvxGeoLocation CurrentLocation { get; }
         MvxGeoLocation LastSeenLocation { get; }
-    }
-
-    /// <summary>
-    /// The watcher is the platform's: the platform setup registers it.
-    /// </summary>
-    public class PluginLoader
-    {
-        public static readonly PluginLoader Instance = new PluginLoader();
-
-        public void EnsureLoaded()
-        {
-        }
     }
 }
 
