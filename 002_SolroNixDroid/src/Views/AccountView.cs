@@ -14,13 +14,6 @@ namespace SolroNix.Droid.Views
     /// </summary>
     public class AccountView : BaseFragment
     {
-        private AccountViewModel _viewModel;
-
-        public new AccountViewModel ViewModel
-        {
-            get { return _viewModel ?? (_viewModel = base.ViewModel as AccountViewModel); }
-        }
-
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);

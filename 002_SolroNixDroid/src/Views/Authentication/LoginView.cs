@@ -14,13 +14,6 @@ namespace SolroNix.Droid.Views.Authentication
     /// </summary>
     public class LoginView : BaseFragment
     {
-        private LoginViewModel _viewModel;
-
-        public new LoginViewModel ViewModel
-        {
-            get { return _viewModel ?? (_viewModel = base.ViewModel as LoginViewModel); }
-        }
-
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);

@@ -14,13 +14,6 @@ namespace SolroNix.Droid.Views.Event
     /// </summary>
     public class TicketDetailView : BaseFragment
     {
-        private TicketDetailViewModel _viewModel;
-
-        public new TicketDetailViewModel ViewModel
-        {
-            get { return _viewModel ?? (_viewModel = base.ViewModel as TicketDetailViewModel); }
-        }
-
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
