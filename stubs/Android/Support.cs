@@ -9,6 +9,7 @@ namespace Android.Support.V4.App
     using Android.App;
     using Android.Content;
     using Android.OS;
+    using Android.Support.V4.View;
     using Android.Views;
 
     /// <summary>A fragment; its manager moves it through its lifecycle (states 0 none, 1 created,
@@ -21,6 +22,7 @@ namespace Android.Support.V4.App
         internal FragmentManager ChildManagerOrNull => _child;
         internal int ContainerId { get; set; }
         internal bool MenuVisible { get; private set; } = true;
+        internal Dictionary<int, int> SavedPages { get; set; }
         public FragmentActivity Activity { get; internal set; }
         public FragmentManager ChildFragmentManager => _child ?? (_child = new FragmentManager(null, this, State));
         public View View { get; internal set; }
@@ -234,6 +236,10 @@ namespace Android.Support.V4.App
 
         private ViewGroup Container(int id) => (ParentFragment != null ? ParentFragment.View?.FindViewById(id) : _activity.FindViewById(id)) as ViewGroup;
 
+        private static IEnumerable<ViewPager> Pagers(View view) => view is ViewPager pager
+            ? (pager.Id == View.NoId ? Enumerable.Empty<ViewPager>() : new[] { pager })
+            : (view as ViewGroup)?.Children.SelectMany(Pagers) ?? Enumerable.Empty<ViewPager>();
+
         private void MoveFragment(Fragment f, int target)
         {
             while (f.State < target)
@@ -256,6 +262,11 @@ namespace Android.Support.V4.App
                         }
 
                         f.OnActivityCreated(null);
+                        foreach (var pager in Pagers(f.View).Where(p => f.SavedPages?.ContainsKey(p.Id) == true))
+                        {
+                            pager.CurrentItem = f.SavedPages[pager.Id];
+                        }
+
                         break;
                     case 2:
                         f.OnStart();
@@ -281,6 +292,8 @@ namespace Android.Support.V4.App
                         f.OnStop();
                         break;
                     case 2:
+                        // As Android keeps a view's state for its return, each pager with an id keeps its page.
+                        f.SavedPages = Pagers(f.View).ToDictionary(p => p.Id, p => p.CurrentItem);
                         f.OnDestroyView();
                         (f.View?.Parent as ViewGroup)?.RemoveView(f.View);
                         f.View = null;

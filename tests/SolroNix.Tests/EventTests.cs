@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using SolroNix.Core;
 using SolroNix.Core.Repositories;
@@ -33,7 +34,9 @@ namespace SolroNix.Tests
                 Assert.Contains("Browser: https://jbheritagewalk.example/register", rider.Run("tap register"));
 
                 rider.Store.Events.Add(new EventItem { Id = "event-new", Title = "Night Market Ride", StartDay = 3, EndDay = 3 });
-                rider.Run("back");
+                var log = rider.Logged("back");
+                Assert.Single(Regex.Matches(log, "GET /api/Event"));
+                Assert.DoesNotContain("insights", log);
                 Assert.DoesNotContain("Night Market Ride", rider.Run("tab 1", "tab 0"));
                 Assert.Contains("[0] " + Row(3) + " | Night Market Ride | ", rider.Run("refresh eventUpcomingRefresher"));
             }
@@ -112,6 +115,11 @@ namespace SolroNix.Tests
                 Assert.Contains("Title: Danga Bay Fun Run", screen);
                 Assert.Contains("TextView: A 5 km run along the Danga Bay waterfront.", screen);
                 Assert.Contains("Browser: https://dangabayrun.example", rider.Run("tap website"));
+
+                var log = rider.Logged("back");
+                Assert.Contains("eventPastListview: 3 rows", rider.Screen);
+                Assert.Single(Regex.Matches(log, "GET /api/Event"));
+                Assert.DoesNotContain("insights", log);
             }
         }
 

@@ -49,6 +49,26 @@ namespace SolroNix.Tests
             return Screen;
         }
 
+        /// <summary>Runs device commands with standard output and error caught, where the services
+        /// stand-in logs each request and the app its errors; returns what was written.</summary>
+        public string Logged(params string[] commands)
+        {
+            var (output, error, log) = (Console.Out, Console.Error, new StringWriter());
+            Console.SetOut(TextWriter.Synchronized(log));
+            Console.SetError(Console.Out);
+            try
+            {
+                Run(commands);
+            }
+            finally
+            {
+                Console.SetOut(output);
+                Console.SetError(error);
+            }
+
+            return log.ToString();
+        }
+
         /// <summary>Logs in with the seeded email account from the sign-in screen.</summary>
         public string SignIn()
         {

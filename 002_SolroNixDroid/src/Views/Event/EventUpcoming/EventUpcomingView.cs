@@ -65,5 +65,15 @@ namespace SolroNix.Droid.Views.Event.EventUpcoming
                 ViewModel.Load();
             }
         }
+
+        /// <summary>
+        /// A tab whose view is gone is not shown; when the view comes back from the back stack the
+        /// pager marks the tab visible again, and that loads it once.
+        /// </summary>
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+            base.UserVisibleHint = false;
+        }
     }
 }
