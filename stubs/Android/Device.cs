@@ -524,7 +524,7 @@ namespace Android.App
             }
         }
 
-        private static IEnumerable<View> All(View view)
+        internal static IEnumerable<View> All(View view)
         {
             yield return view;
             foreach (var child in (view as ViewGroup)?.Children.ToList() ?? new List<View>())

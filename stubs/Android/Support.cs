@@ -236,9 +236,7 @@ namespace Android.Support.V4.App
 
         private ViewGroup Container(int id) => (ParentFragment != null ? ParentFragment.View?.FindViewById(id) : _activity.FindViewById(id)) as ViewGroup;
 
-        private static IEnumerable<ViewPager> Pagers(View view) => view is ViewPager pager
-            ? (pager.Id == View.NoId ? Enumerable.Empty<ViewPager>() : new[] { pager })
-            : (view as ViewGroup)?.Children.SelectMany(Pagers) ?? Enumerable.Empty<ViewPager>();
+        private static IEnumerable<ViewPager> Pagers(View view) => Device.All(view).OfType<ViewPager>().Where(p => p.Id != View.NoId);
 
         private void MoveFragment(Fragment f, int target)
         {
