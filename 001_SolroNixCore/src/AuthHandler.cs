@@ -68,9 +68,10 @@ namespace SolroNix.Core
 		            mainViewModel.ShowAuthViewCommand.Execute(null);
 
 		            MobileServiceUser user = null;
-                    // The user read here may still be null, in which case reading its token throws
-                    // before the retry is sent.
+                    // The user read here may still be null; with no user to retry as, the original
+                    // 401 response is returned.
                     user = _azureService.User;
+                    if (user == null) return response;
 
                     try
 		            {

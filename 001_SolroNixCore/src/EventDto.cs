@@ -28,9 +28,9 @@ namespace SolroNix.Core
         {  
             get
             {
-                // Takes the month from EndDate, e.g. March gives "MAR" in an English culture. The
+                // Takes the month from StartDate, e.g. March gives "MAR" in an English culture. The
                 // result depends on the current culture.
-                return EndDate.ToString("MMM").ToUpper();
+                return StartDate.ToString("MMM").ToUpper();
             }
         }
 	    public string Description {

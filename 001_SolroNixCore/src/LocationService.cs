@@ -5,6 +5,7 @@ using SolroNix.Core.Services;
 using Cirrious.CrossCore;
 using System.Net.Http;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace SolroNix.Core
 {
@@ -69,8 +70,8 @@ namespace SolroNix.Core
                 {
                     var data = new Dictionary<string, string>();
                     data.Add("userId", _settings.AuthUsername);
-                    data.Add("lat", location.Coordinates.Latitude.ToString());
-                    data.Add("lng", location.Coordinates.Longitude.ToString());
+                    data.Add("lat", location.Coordinates.Latitude.ToString(CultureInfo.InvariantCulture));
+                    data.Add("lng", location.Coordinates.Longitude.ToString(CultureInfo.InvariantCulture));
                     await _azureService.Client.InvokeApiAsync<bool>("Location", HttpMethod.Post, data);
                 }
             }

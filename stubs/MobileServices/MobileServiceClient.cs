@@ -79,12 +79,25 @@ namespace Microsoft.WindowsAzure.MobileServices
         public string ApplicationKey { get; private set; }
         public MobileServiceUser CurrentUser { get; set; }
 
-        public async Task<T> InvokeApiAsync<T>(string apiName, HttpMethod method, IDictionary<string, string> parameters)
+        public Task<T> InvokeApiAsync<T>(string apiName, HttpMethod method, IDictionary<string, string> parameters)
+        {
+            return InvokeApiAsync<object, T>(apiName, null, method, parameters);
+        }
+
+        /// <summary>
+        /// The same call with the body sent as JSON.
+        /// </summary>
+        public async Task<U> InvokeApiAsync<T, U>(string apiName, T body, HttpMethod method, IDictionary<string, string> parameters)
         {
             var query = parameters == null || parameters.Count == 0 ? "" : "?" + string.Join("&",
                 parameters.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value ?? "")));
-            var json = await SendAsync(new HttpRequestMessage(method, new Uri(ApplicationUri, "api/" + apiName + query)));
-            return string.IsNullOrWhiteSpace(json) ? default(T) : JsonConvert.DeserializeObject<T>(json);
+            var request = new HttpRequestMessage(method, new Uri(ApplicationUri, "api/" + apiName + query));
+            if (body != null)
+            {
+                request.Content = new StringContent(JsonConvert.SerializeObject(body), System.Text.Encoding.UTF8, "application/json");
+            }
+            var json = await SendAsync(request);
+            return string.IsNullOrWhiteSpace(json) ? default(U) : JsonConvert.DeserializeObject<U>(json);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using Android.Graphics.Drawables;
 using Android.Widget;
 using Newtonsoft.Json.Linq;
+using SolroNix.Core.ViewModels;
 using Xunit;
 using ZXing;
 
@@ -38,9 +39,11 @@ namespace SolroNix.Tests
                 Assert.Contains("TextView #nameError: Name is required", screen);
                 Assert.Equal("Nur Aisyah Hamid", account.Name);
 
-                screen = rider.Run("type name Aisyah Hamid", "tap updateProfile");
+                screen = rider.Run("type name Aisyah Hamid", "type address1 5 Jalan Molek 1/1", "tap updateProfile");
                 Assert.Contains("Toast: Your profile have been updated", screen);
-                Assert.Equal(("Aisyah Hamid", "8413b5d5-d1a1-49b0-87e2-2c198e0562ff", "city-jb"), (account.Name, account.GenderId, account.CityId));
+                Assert.Equal(("Aisyah Hamid", "8413b5d5-d1a1-49b0-87e2-2c198e0562ff", "city-jb", "5 Jalan Molek 1/1", "Taman Molek", "81100"),
+                    (account.Name, account.GenderId, account.CityId, account.Address1, account.Address2, account.Postcode));
+                Assert.Equal(("Aisyah Hamid", "5 Jalan Molek 1/1"), (BaseViewModel.Settings.Name, BaseViewModel.Settings.Address1));
 
                 Assert.Contains("Title: Log In or Sign Up", rider.Run("tap switchAccount"));
             }

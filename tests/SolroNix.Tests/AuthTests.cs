@@ -1,4 +1,5 @@
 using System.Linq;
+using SolroNix.Services;
 using Xunit;
 
 namespace SolroNix.Tests
@@ -13,6 +14,7 @@ namespace SolroNix.Tests
         {
             using (var rider = new Rider())
             {
+                rider.Store.ProviderUsers.Single(u => u.UserId == id).Email = "rider@mail.example.info";
                 Assert.Contains("Title: Fill up your details", rider.Run("tap " + button));
 
                 // Without a birthday nothing is sent.
@@ -27,8 +29,14 @@ namespace SolroNix.Tests
                 Assert.Equal((name, "1990-03-07", "8413b5d5-d1a1-49b0-87e2-2c198e0562ff", "city-pj", "state-selangor"),
                     (account.Name, account.Birthday?.ToString("yyyy-MM-dd"), account.GenderId, account.CityId, account.StateId));
 
+                // The account tab shows the chosen state and city and takes the update.
+                var accountTab = rider.Run("home", "tap accountHeader");
+                Assert.Contains("MvxSpinner #state: Selangor", accountTab);
+                Assert.Contains("MvxSpinner #city: Petaling Jaya", accountTab);
+                Assert.Contains("Toast: Your profile have been updated", rider.Run("tap updateProfile"));
+
                 // Signed out and in again, the registered account goes straight to the planner.
-                rider.Run("home", "tap accountHeader", "tap switchAccount");
+                rider.Run("tap switchAccount");
                 Assert.Contains("Title: Journey Planner", rider.Run("tap " + button));
             }
         }
@@ -42,7 +50,10 @@ namespace SolroNix.Tests
                 Assert.Contains("TextView #emailError: Please enter a valid Email address", screen);
                 Assert.Empty(rider.Device.Dialogs);
 
-                screen = rider.Run("type email aisyah@example.com", "type password wrong", "tap login");
+                var log = rider.Logged("type email aisyah@example.com", "type password wrong", "tap login");
+                Assert.Contains("POST /api/Account", log);
+                Assert.DoesNotContain("password=", log);
+                screen = rider.Screen;
                 Assert.Contains("Invalid email or password", screen);
                 Assert.Contains("Title: Login with Email", screen);
             }
@@ -62,11 +73,30 @@ namespace SolroNix.Tests
                 Assert.Single(rider.Store.Accounts, a => a.Email == "aisyah@example.com");
 
                 rider.Run("tap Ok", "type email new.rider@example.com");
-                screen = rider.Run("key txtConfirmPassword Go");
+                Assert.DoesNotContain("password=", rider.Logged("key txtConfirmPassword Go"));
+                screen = rider.Screen;
                 Assert.Contains("Title: Fill up your details", screen);
                 var account = rider.Store.Accounts.Single(a => a.Email == "new.rider@example.com");
                 Assert.Equal("abc123", account.Password);
                 Assert.False(account.IsRegistered);
+            }
+        }
+
+        [Fact]
+        public void EmailLogInOfUnregisteredAccountFillsFormAndSendsItsAddress()
+        {
+            using (var rider = new Rider())
+            {
+                rider.Store.Accounts.Add(new Account { Id = "acc-hafiz", Name = "Hafiz Osman", Email = "hafiz@example.com", Password = "pj2024",
+                    Address1 = "3 Jalan SS2/24", Postcode = "47300", CityId = "city-pj", StateId = "state-selangor" });
+                var screen = rider.Run("tap emailLogin", "type email hafiz@example.com", "type password pj2024", "tap login");
+                Assert.Contains("Title: Fill up your details", screen);
+                Assert.Contains("MvxSpinner #state: Selangor", screen);
+                Assert.Contains("MvxSpinner #city: Petaling Jaya", screen);
+
+                Assert.Contains("Title: Journey Planner", rider.Run("tap birthday", "date 1990-03-07", "item sex 0", "tap completeRegistration"));
+                var account = rider.Store.Accounts.Single(a => a.Id == "acc-hafiz");
+                Assert.Equal(("3 Jalan SS2/24", "47300", "city-pj", "state-selangor"), (account.Address1, account.Postcode, account.CityId, account.StateId));
             }
         }
 
@@ -87,7 +117,7 @@ namespace SolroNix.Tests
             {
                 rider.Run("tap emailLogin");
                 foreach (var (email, valid) in new[] { ("a.b-c@mail.com.my", true), ("rider@example", false),
-                    ("rider@example.c", false), ("rider@example.info", false), ("ri der@example.com", false) })
+                    ("rider@example.c", false), ("rider@mail.example.info", true), ("ri der@example.com", false) })
                 {
                     var screen = rider.Run("type email " + email, "type password " + email);
                     Assert.Equal(valid, screen.Contains("TextView #emailError: \n"));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using SolroNix.Core.ViewModels;
 using Xunit;
@@ -10,16 +11,25 @@ namespace SolroNix.Tests
         [Fact]
         public void LaterFixesArePostedWithStoredUsername()
         {
-            using (var rider = new Rider())
+            // On a phone whose culture writes a decimal comma, the coordinates still go with a point.
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
             {
-                rider.SignIn();
-                rider.Run("location 1.55 110.34", "location 1.56 110.35", "location 1.57 110.36");
+                using (var rider = new Rider())
+                {
+                    rider.SignIn();
+                    rider.Run("location 1.55 110.34", "location 1.56 110.35", "location 1.57 110.36");
 
-                Assert.Equal(2, rider.Store.Locations.Count);
-                var last = rider.Store.Locations[1];
-                Assert.Equal("aisyah@example.com", last["userId"]);
-                Assert.Equal(1.57, double.Parse(last["lat"]), 5);
-                Assert.Equal(110.36, double.Parse(last["lng"]), 5);
+                    Assert.Equal(2, rider.Store.Locations.Count);
+                    var last = rider.Store.Locations[1];
+                    Assert.Equal("aisyah@example.com", last["userId"]);
+                    Assert.Equal(("1.57", "110.36"), (last["lat"], last["lng"]));
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
             }
         }
 
@@ -69,9 +79,11 @@ namespace SolroNix.Tests
             {
                 rider.SignIn();
                 rider.Store.Tokens.Clear();
-                var screen = rider.Run("location 1.55 110.34", "location 1.56 110.35");
+                var log = rider.Logged("location 1.55 110.34", "location 1.56 110.35");
+                var screen = rider.Screen;
 
                 Assert.Contains("Title: Log In or Sign Up", screen);
+                Assert.DoesNotContain("NullReferenceException", log);
                 Assert.DoesNotContain("\nError:", screen);
                 Assert.Empty(rider.Store.Locations);
                 Assert.Equal(string.Empty, BaseViewModel.Settings.AuthUsername);

@@ -31,10 +31,21 @@ namespace SolroNix.Tests
                 rider.Store.BusRoutes.First(r => r.Id == "route-se2-in").Title = "SE2 Larkin - JB";
                 Assert.Contains("[1] SE2 Larkin Sentral - JB Sentral", rider.Run("menu Bus Service"));
                 var cache = Directory.GetFiles(rider.DataDir, "SolroNix-blobs.db", SearchOption.AllDirectories).Single();
-                using (var db = new SQLite.SQLiteConnection(cache))
+                void Age()
                 {
-                    db.Execute("UPDATE CacheElement SET CreatedAt = ?", DateTime.UtcNow.AddHours(-3).Ticks);
+                    using (var db = new SQLite.SQLiteConnection(cache))
+                    {
+                        db.Execute("UPDATE CacheElement SET CreatedAt = ?", DateTime.UtcNow.AddHours(-3).Ticks);
+                    }
                 }
+                Age();
+                Assert.Contains("[1] SE2 Larkin - JB | Selatan Express", rider.Run("menu Bus Service"));
+
+                // Offline, the old list stays shown and cached.
+                rider.Offline("SOLRONIX_TRANSIT_URL");
+                Age();
+                Assert.Contains("[1] SE2 Larkin - JB | Selatan Express", rider.Run("menu Bus Service"));
+                Age();
                 Assert.Contains("[1] SE2 Larkin - JB | Selatan Express", rider.Run("menu Bus Service"));
             }
         }

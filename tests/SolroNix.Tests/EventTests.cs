@@ -33,12 +33,22 @@ namespace SolroNix.Tests
                 Assert.Contains("Browser: http://jbheritagewalk.example", rider.Run("tap website"));
                 Assert.Contains("Browser: https://jbheritagewalk.example/register", rider.Run("tap register"));
 
-                rider.Store.Events.Add(new EventItem { Id = "event-new", Title = "Night Market Ride", StartDay = 3, EndDay = 3 });
+                rider.Store.Events.Add(new EventItem { Id = "event-new", Title = "Night Market Ride", StartDay = 3, EndDay = 40 });
                 var log = rider.Logged("back");
                 Assert.Single(Regex.Matches(log, "GET /api/Event"));
                 Assert.DoesNotContain("insights", log);
                 Assert.DoesNotContain("Night Market Ride", rider.Run("tab 1", "tab 0"));
                 Assert.Contains("[0] " + Row(3) + " | Night Market Ride | ", rider.Run("refresh eventUpcomingRefresher"));
+            }
+        }
+
+        [Fact]
+        public void OfflineUpcomingListHidesItsLoading()
+        {
+            using (var rider = new Rider())
+            {
+                rider.Offline("SOLRONIX_TRANSIT_URL");
+                Assert.DoesNotContain("Progress:", rider.Run("menu Events"));
             }
         }
 

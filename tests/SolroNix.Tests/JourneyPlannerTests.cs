@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using SolroNix.Core;
 using SolroNix.Services;
 using Xunit;
@@ -39,7 +37,13 @@ namespace SolroNix.Tests
             {
                 rider.Store.Places.Add(new Place { PlaceId = "place-pelangi2", Name = "PLAZA PELANGI", Address = "Jalan Kuning 2, Taman Pelangi, 80400 Johor Bahru, Johor", Latitude = 1.48, Longitude = 103.778 });
                 SignInAt(rider, "1.463", "103.762");
-                Assert.Contains("#placeList: 0 rows", rider.Run("tap destination", "type searchTerm Pel", "wait 3500"));
+                // A term typed over before its search starts is not searched.
+                Assert.Contains("#placeList: 0 rows", rider.Run("tap destination", "type searchTerm Pelangi", "type searchTerm Pel", "wait 3500"));
+
+                // A failed search leaves the list for the next one.
+                rider.Offline("SOLRONIX_GOOGLE_URL");
+                rider.Run("type searchTerm Johor", "wait 3500");
+                Environment.SetEnvironmentVariable("SOLRONIX_GOOGLE_URL", rider.Url);
 
                 var screen = rider.Run("type searchTerm Pelangi", "wait 3500");
                 Assert.Contains("#placeList: 3 rows", screen);
@@ -84,11 +88,7 @@ namespace SolroNix.Tests
                 rider.Run("tap destination", "type searchTerm " + place, "wait 3500", "item placeList 0");
                 if (bingDown)
                 {
-                    var listener = new TcpListener(IPAddress.Loopback, 0);
-                    listener.Start();
-                    var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                    listener.Stop();
-                    Environment.SetEnvironmentVariable("SOLRONIX_BING_URL", "http://127.0.0.1:" + port);
+                    rider.Offline("SOLRONIX_BING_URL");
                 }
 
                 var screen = rider.Run("tap search");

@@ -41,5 +41,18 @@ namespace SolroNix.Tests
                 Assert.Contains("[1] Pay by card on every Iskandar Shuttle bus", screen);
             }
         }
+
+        [Fact]
+        public void OfflineLoadAndRefreshHideTheirLoading()
+        {
+            using (var rider = new Rider())
+            {
+                rider.Offline("SOLRONIX_TRANSIT_URL");
+                var screen = rider.Run("menu News and Highlights");
+                Assert.Contains("Title: News & Highlights", screen);
+                Assert.DoesNotContain("Progress:", screen);
+                Assert.DoesNotContain("Progress:", rider.Run("refresh refresher"));
+            }
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Android.App;
 using SolroNix.Services;
 using Xunit;
@@ -21,15 +23,18 @@ namespace SolroNix.Tests
         {
             _services = ServicesHost.Build(new[] { "--urls", "http://127.0.0.1:0" });
             _services.StartAsync().GetAwaiter().GetResult();
-            var url = _services.Urls.First();
-            Environment.SetEnvironmentVariable("SOLRONIX_TRANSIT_URL", url);
-            Environment.SetEnvironmentVariable("SOLRONIX_GOOGLE_URL", url);
-            Environment.SetEnvironmentVariable("SOLRONIX_BING_URL", url);
+            Url = _services.Urls.First();
+            Environment.SetEnvironmentVariable("SOLRONIX_TRANSIT_URL", Url);
+            Environment.SetEnvironmentVariable("SOLRONIX_GOOGLE_URL", Url);
+            Environment.SetEnvironmentVariable("SOLRONIX_BING_URL", Url);
             DataDir = Path.Combine(Path.GetTempPath(), "solronix-test-" + Guid.NewGuid().ToString("N"));
             Screen = Start();
         }
 
         public string DataDir { get; }
+
+        /// <summary>The services stand-in's address, which the three settings point at.</summary>
+        public string Url { get; }
 
         public Store Store => ServicesHost.Store;
 
@@ -67,6 +72,17 @@ namespace SolroNix.Tests
             }
 
             return log.ToString();
+        }
+
+        /// <summary>Points a web-service setting (SOLRONIX_*_URL) at a closed loopback port, as when
+        /// the phone is offline.</summary>
+        public void Offline(string setting)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Environment.SetEnvironmentVariable(setting, "http://127.0.0.1:" + port);
         }
 
         /// <summary>Logs in with the seeded email account from the sign-in screen.</summary>

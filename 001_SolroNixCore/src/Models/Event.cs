@@ -20,7 +20,7 @@ namespace SolroNix.Core.Models
 		}
 		public string Month {
 			get {
-				return this.EndDate.ToString ("MMM").ToUpper ();
+				return this.StartDate.ToString ("MMM").ToUpper ();
 			}
 		}
 

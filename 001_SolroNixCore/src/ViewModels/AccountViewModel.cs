@@ -89,8 +89,9 @@ namespace SolroNix.Core.ViewModels
             _address2 = Settings.Address2 ?? string.Empty;
             _postcode = Settings.Postcode ?? string.Empty;
 
-            // Only cities of the currently selected state are in Cities, so a saved city from
-            // another state is not restored.
+            // The saved state's cities are loaded first, so a saved city of any state is restored.
+            _state = States.FirstOrDefault(x => x.Id == Settings.State) ?? _state;
+            PopulateCities();
             if (Cities.Any(x => x.Id == Settings.City))
             {
                 PopulateCities();
@@ -273,7 +274,7 @@ namespace SolroNix.Core.ViewModels
 
         private void Validate()
         {
-            const string pattern = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+            const string pattern = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$";
 
             var r = new Regex(pattern);
             var m = r.Match(Email);
@@ -356,15 +357,16 @@ namespace SolroNix.Core.ViewModels
                                 {"email", Email},
                                 {"dob", Birthday},
                                 {"gender", Gender.Id},
-                                {"address1", ""},
-                                {"address2", ""},
-                                {"postcode", ""},
+                                {"address1", Address1},
+                                {"address2", Address2},
+                                {"postcode", Postcode},
                                 {"city", City.Id},
+                                {"state", State.Id},
                                 {"provider", Settings.AuthProvider.ToString()},
                             });
 
-                    // Local settings are written only when the call returns null.
-                    if(ret == null)
+                    // Local settings are written only when the call returns the stored account.
+                    if(ret != null)
                     {
                         Settings.AuthUsername = Email;
                         Settings.Name = Name;
@@ -374,6 +376,7 @@ namespace SolroNix.Core.ViewModels
                         Settings.Address2 = Address2;
                         Settings.Postcode = Postcode;
                         Settings.City = City.Id;
+                        Settings.State = State.Id;
                     }
                 }
 

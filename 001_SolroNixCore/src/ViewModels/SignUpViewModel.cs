@@ -62,7 +62,7 @@ namespace SolroNix.Core.ViewModels
 
         private void Validate()
         {
-            var regEx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            var regEx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
             UpdateError(!regEx.Match(Email ?? string.Empty).Success, "Email", "Please enter a valid Email address");
             UpdateError(string.IsNullOrEmpty(Password), "Password", "Password is required");
             UpdateError(Password != ConfirmPassword, "ConfirmPassword", "Passwords do not match");
@@ -92,8 +92,8 @@ namespace SolroNix.Core.ViewModels
             {
                 using (_dialogService.Loading("Signing up..."))
                 {
-                    var account = await _azureService.Client.InvokeApiAsync<Account>("Account", HttpMethod.Post,
-                        new Dictionary<string, string> { { "email", Email }, { "password", Password } });
+                    var account = await _azureService.Client.InvokeApiAsync<Dictionary<string, string>, Account>("Account",
+                        new Dictionary<string, string> { { "email", Email }, { "password", Password } }, HttpMethod.Post, null);
 
                     if (account == null)
                     {

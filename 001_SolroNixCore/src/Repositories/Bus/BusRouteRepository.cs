@@ -56,9 +56,11 @@ namespace SolroNix.Core.Repositories.Bus
 				var blobCache = BlobCache.LocalMachine;
 
 				// Awaiting the observable yields its last value, so a cached copy older than two
-				// hours is refetched and the fresh list returned.
+				// hours is refetched and the fresh list returned; when the fetch fails, the cached
+				// copy is.
 				var items = await blobCache.GetAndFetchLatest<IList<BusRouteDto>>(key, GetRemoteAsync,
-																					offset => DateTimeOffset.Now - offset > new TimeSpan(2, 0, 0));
+																					offset => DateTimeOffset.Now - offset > new TimeSpan(2, 0, 0))
+														.Catch(Observable.Empty<IList<BusRouteDto>>());
 
 				ret = items as List<BusRouteDto>;
 
@@ -88,7 +90,9 @@ namespace SolroNix.Core.Repositories.Bus
 			}
 			catch (Exception e)
 			{
+				// Rethrown, so a failed request is not cached over the routes.
 				AsyncErrorHandler.HandleException(e);
+				throw;
 			}
 
 			return ret;

@@ -54,7 +54,7 @@ namespace SolroNix.Core.ViewModels.Authentication
 
         private void Validate()
         {
-            var regEx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            var regEx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
             // Email must not be null here, because Regex.Match throws on a null input.
             Match match = regEx.Match(Email);
             UpdateError(!match.Success, "Email", "Please enter a valid Email address");
@@ -116,13 +116,14 @@ namespace SolroNix.Core.ViewModels.Authentication
                 {
                     Account account =
                     await _azureService.Client
-                                       .InvokeApiAsync<Account>("Account",
-                                                                HttpMethod.Post,
+                                       .InvokeApiAsync<Dictionary<string, string>, Account>("Account",
                                                                 new Dictionary<string, string>
                                                                         {
                                                                             { "username", Email },
                                                                             { "password", Password }
-                                                                        }
+                                                                        },
+                                                                HttpMethod.Post,
+                                                                null
                                                                );
 
                     // A null account is turned into an exception so that it ends up in the catch
@@ -145,6 +146,7 @@ namespace SolroNix.Core.ViewModels.Authentication
                     Settings.Address2 = account.Address2;
                     Settings.Postcode = account.Postcode;
                     Settings.City = account.CityId;
+                    Settings.State = account.StateId;
                     Settings.AuthToken = account.ProviderToken;
                     Settings.AuthProvider = (int) account.Provider;
 

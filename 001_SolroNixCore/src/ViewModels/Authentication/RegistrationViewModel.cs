@@ -75,18 +75,20 @@ namespace SolroNix.Core.ViewModels.Authentication
             _address1 = Settings.Address1 ?? string.Empty;
             _address2 = Settings.Address2 ?? string.Empty;
             _postcode = Settings.Postcode ?? string.Empty;
-            // The backing field is set without calling PopulateCities, so the city list keeps the
-            // first state's cities until PopulateCities runs on line 79.
+            // The backing field is set without Validate; PopulateCities then loads that state's
+            // cities, so a saved city of any state is found in them.
             if (States.Any(x => x.Id == Settings.State))
                 _state = States.FirstOrDefault(x => x.Id == Settings.State);
 
-            // Cities is matched against the list loaded for the first state, so a saved city from
-            // a different state is only found if that list already happens to contain it.
+            PopulateCities();
             if (Cities.Any(x => x.Id == Settings.City))
             {
                 PopulateCities();
                 _city = Cities.FirstOrDefault(x => x.Id == Settings.City);
             }
+            // The view is bound before Load runs, so it is told of the restored choices.
+            RaisePropertyChanged(() => State);
+            RaisePropertyChanged(() => City);
             
         }
         public ObservableDictionary<string, string> Errors
@@ -216,16 +218,15 @@ namespace SolroNix.Core.ViewModels.Authentication
         }
 
         /// <summary>
-        /// async void, so callers continue before the cities arrive; Cities is cleared only after
-        /// the query returns, and overlapping calls from quick State changes can finish in any
-        /// order.
+        /// Blocks until the cities of State are loaded, as InitStates does for the states, so
+        /// InitForm finds a saved city in them and quick State changes fill Cities in order.
         /// </summary>
-        public async void PopulateCities()
+        public void PopulateCities()
         {
             var repo = new CityRepository();
             // Throws if State is null, which happens when the state list is still empty at that
             // point.
-            var cities = await repo.FindByStateAsync(State.Id);
+            var cities = repo.FindByStateAsync(State.Id).Result;
             Cities.Clear();
             foreach (var city in cities)
             {
@@ -255,7 +256,7 @@ namespace SolroNix.Core.ViewModels.Authentication
 
         private void Validate()
         {
-            var emailPattern = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+            var emailPattern = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$";
             var emailRegex = new Regex(emailPattern);
             // Email is not declared in this file; Regex.Match throws on a null input.
             var match = emailRegex.Match(Email);
@@ -330,8 +331,6 @@ namespace SolroNix.Core.ViewModels.Authentication
             {
                 using (_dialogService.Loading("Completing registration..."))
                 {
-                    // Address fields are sent as empty strings although the local Settings keep
-                    // the entered values.
                     var account = await _azureService.Client
                         .InvokeApiAsync<Account>("Account", HttpMethod.Post, new Dictionary<string, string>
                             {
@@ -340,17 +339,16 @@ namespace SolroNix.Core.ViewModels.Authentication
                                 {"email",Email},
                                 {"dob",Birthday},
                                 {"gender",Gender.Id},
-                                {"address1",""},
-                                {"address2",""},
-                                {"postcode",""},
+                                {"address1",Address1},
+                                {"address2",Address2},
+                                {"postcode",Postcode},
                                 {"city",City.Id},
                                 {"state",State.Id},
                                 {"provider",Settings.AuthProvider.ToString()}
                             }
                         );
                     
-                    // A null result is reported as a duplicate email; IsBusy is reset only on this
-                    // path, so it stays true after success or an exception.
+                    // A null result is reported as a duplicate email.
                     if (account == null)
                     {
                         IsBusy = false;
@@ -388,7 +386,7 @@ namespace SolroNix.Core.ViewModels.Authentication
                 AsyncErrorHandler.HandleException(ex);
             }
             
-            
+            IsBusy = false;
         }
     }
 }

@@ -88,7 +88,7 @@ namespace SolroNix.Core.ViewModels.BusRoute
         {
             try
             {
-                // A null term throws here, and the catch then sets Items to null.
+                // A null term throws here, and the catch then reports it.
                 string searchTerm = SearchTerm.ToLower();
 
                 IList<BusRouteDto> result = await _repository.GetAllAsync();
@@ -116,9 +116,9 @@ namespace SolroNix.Core.ViewModels.BusRoute
                 // Tells subscribers a search has finished and Items holds the new result.
                 _messenger.Publish(new SearchBusRouteMessage(this));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                Items = null;
+                AsyncErrorHandler.HandleException(ex);
             }
         }
 

@@ -62,8 +62,6 @@ namespace SolroNix.Core.ViewModels.BusRoute
             catch (Exception ex)
             {
                 AsyncErrorHandler.HandleException(ex);
-                // Rethrown after reporting, so the error still reaches whoever awaits this.
-                throw;
             }
         }
 

@@ -74,8 +74,7 @@ namespace SolroNix.Core.ViewModels.Event
         {
             try
             {
-                // If the fetch throws, the loading indicator is not hidden here, because
-                // HideLoading is only reached on success.
+                // If the fetch throws, the catch hides the loading indicator.
                 _userDialogs.ShowLoading("Loading...");
                 var items = await _repository.GetUpcomingEvents();
                 await _repository.PullAsync();
@@ -93,6 +92,7 @@ namespace SolroNix.Core.ViewModels.Event
             {
                 // The error is reported and then rethrown, so callers awaiting Load still see the
                 // failure.
+                _userDialogs.HideLoading();
                 AsyncErrorHandler.HandleException(ex);
                 throw;
             }

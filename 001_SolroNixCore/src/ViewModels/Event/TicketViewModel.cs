@@ -58,49 +58,56 @@ namespace SolroNix.Core.ViewModels.Event
 
         #region Function 
         /// <summary>
-        /// async void, so exceptions here are not observed by any caller; the loading dialog stays
-        /// open until the fetch finishes.
+        /// async void, so exceptions here are not observed by any caller and are reported here; the
+        /// loading dialog stays open until the fetch finishes.
         /// </summary>
         async public void Load()
         {
             var userDialogs = Mvx.Resolve<IUserDialogs>();
-            using (userDialogs.Loading(null, null, null, true))
+            try
             {
-                var item = await _repository.GetCurrentAsync();
-                // When there is no current event, the existing list and title are left untouched.
-                if (item != null)
+                using (userDialogs.Loading(null, null, null, true))
                 {
-                    if (Items == null)
+                    var item = await _repository.GetCurrentAsync();
+                    // When there is no current event, the existing list and title are left untouched.
+                    if (item != null)
                     {
-                        Items = new ObservableCollection<TicketWrapper>();
-                    }
-                    Items.Clear();
-
-                    Title = item.Title;
-
-                    // Tickets have the form "code;date|code;date". Empty segments are skipped, and
-                    // entries without exactly two parts are dropped. For example, "A1;2015-03-01
-                    // 10:00|bad" gives one row.
-                    var readTickets = item.Tickets.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (var str in readTickets)
-                    {
-                        var ticket = str.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (ticket.Length == 2)
+                        if (Items == null)
                         {
-                            var wrapper = new TicketWrapper();
-                            wrapper.ReferenceCode = ticket[0];
+                            Items = new ObservableCollection<TicketWrapper>();
+                        }
+                        Items.Clear();
 
-                            DateTime parsedDateTime;
-                            // Parsing uses the current culture. The result is then formatted as,
-                            // for example, "01/03/2015 10:00".
-                            if (DateTime.TryParse( ticket[1], out parsedDateTime))
+                        Title = item.Title;
+
+                        // Tickets have the form "code;date|code;date". Empty segments are skipped, and
+                        // entries without exactly two parts are dropped. For example, "A1;2015-03-01
+                        // 10:00|bad" gives one row.
+                        var readTickets = item.Tickets.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var str in readTickets)
+                        {
+                            var ticket = str.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                            if (ticket.Length == 2)
                             {
-                                wrapper.RegistrationDateTime = parsedDateTime.ToString("dd/MM/yyyy HH:mm");
+                                var wrapper = new TicketWrapper();
+                                wrapper.ReferenceCode = ticket[0];
+
+                                DateTime parsedDateTime;
+                                // Parsing uses the current culture. The result is then formatted as,
+                                // for example, "01/03/2015 10:00".
+                                if (DateTime.TryParse( ticket[1], out parsedDateTime))
+                                {
+                                    wrapper.RegistrationDateTime = parsedDateTime.ToString("dd/MM/yyyy HH:mm");
+                                }
+                                Items.Add(wrapper);
                             }
-                            Items.Add(wrapper);
                         }
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                AsyncErrorHandler.HandleException(ex);
             }
         } 
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Cirrious.MvvmCross.ViewModels;
+using SolroNix.Core.Services;
 using SolroNix.Core.Services.JourneryPlanner;
 
 namespace SolroNix.Core.ViewModels.JourneyPlanner
@@ -54,11 +55,13 @@ namespace SolroNix.Core.ViewModels.JourneyPlanner
         {
             try
             {
+                var term = SearchTerm;
                 if (SearchTerm.Length > 3)
                 {
-                    // Each keystroke starts its own delayed search, so several can finish and
-                    // rewrite Items in turn.
+                    // Each keystroke starts its own delayed search; one whose term has changed
+                    // meanwhile stops, so only the last term's results fill Items.
                     await Task.Delay(3000);
+                    if (term != SearchTerm) return;
                     POIRepository repository = new POIRepository();
 
                     // StartNew with an async lambda yields a task of a task; the outer task
@@ -102,11 +105,10 @@ namespace SolroNix.Core.ViewModels.JourneyPlanner
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure replaces the list with null, and Clear on the next search then
-                // throws, so Items stays null until it is set again.
-                Items = null;
+                // Any failure is reported; Items stays for the next search.
+                AsyncErrorHandler.HandleException(ex);
             }
         }
 

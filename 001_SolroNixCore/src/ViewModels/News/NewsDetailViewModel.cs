@@ -43,16 +43,13 @@ namespace SolroNix.Core.ViewModels.News
                     Models.News item = await dataRepository.GetCurrentAsync();
 
                     Item = item;
-                    // Throws if the repository returned null; the catch reports and rethrows it.
+                    // Throws if the repository returned null; the catch reports it.
                     Title = Item.Title;
                 }
             }
             catch (System.Exception exception)
             {
                 AsyncErrorHandler.HandleException(exception);
-                // Rethrowing inside the async command lambda sends the error to the
-                // synchronization context after it has been reported.
-                throw;
             }
         }
     }

@@ -72,15 +72,14 @@ namespace SolroNix.Core.ViewModels.News
             catch (Exception e)
             {
                 AsyncErrorHandler.HandleException(e);
-                throw;
             }
         }
         public async Task Load()
         {
             try
             {
-                // The loading indicator is hidden only after a successful pull; if PullAsync
-                // throws, HideLoading is skipped.
+                // The loading indicator is hidden after the pull, or in the catch if PullAsync
+                // throws.
                 _userDialogService.ShowLoading("Loading...");
                 var NewsTask = new NewsRepository();
                 await NewsTask.PullAsync();
@@ -97,6 +96,7 @@ namespace SolroNix.Core.ViewModels.News
             }
             catch (Exception e)
             {
+                _userDialogService.HideLoading();
                 AsyncErrorHandler.HandleException(e);
                 throw;
             }
@@ -122,6 +122,7 @@ namespace SolroNix.Core.ViewModels.News
             }
             catch (Exception e)
             {
+                _userDialogService.HideLoading();
                 AsyncErrorHandler.HandleException(e);
                 throw;
             }
@@ -143,17 +144,15 @@ namespace SolroNix.Core.ViewModels.News
                 var newsRepo = new NewsRepository();
                 // Waits for the current item to be stored before navigating, so the detail view
                 // finds it already set.
-                var task = newsRepo.SetCurrentAsync(theItem.Id);
-                task.Wait();
+                await newsRepo.SetCurrentAsync(theItem.Id);
 
                 ShowViewModel<NewsDetailViewModel>();
             }
             catch (Exception e)
             {
-                // Every failure is logged through AsyncErrorHandler and then rethrown to the
-                // caller.
+                // Every failure is logged through AsyncErrorHandler; the command that runs this
+                // has no caller to take it.
                 AsyncErrorHandler.HandleException(e);
-                throw;
             }
         }
     }
