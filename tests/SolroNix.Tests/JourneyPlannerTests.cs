@@ -56,6 +56,17 @@ namespace SolroNix.Tests
         }
 
         [Fact]
+        public void PlaceChosenBeforeAnyFixIsPinned()
+        {
+            using (var rider = new Rider())
+            {
+                var screen = rider.Run("menu Journey Planner", "tap destination", "type searchTerm Plaza", "wait 3500", "item placeList 0");
+                Assert.Contains("marker Destination at 1.47950,103.77700", screen);
+                Assert.Contains("camera bounds 1.47950,103.77700 to 1.47950,103.77700", screen);
+            }
+        }
+
+        [Fact]
         public void TransitSearchShowsLegsAndItinerary()
         {
             using (var rider = new Rider())

@@ -88,9 +88,9 @@ namespace SolroNix.Droid.Views.JourneyPlanner
 
                 var searchInputService = Mvx.Resolve<ISearchInputService>();
 
-                // Checks the resolved coordinates, not the chosen places, so a place chosen with
-                // no coordinates yet skips the whole block, including the place lookups below.
-                if ((searchInputService.DestinationLocation != null) || (searchInputService.OriginLocation != null))
+                // Checks the chosen places, so a place chosen with no coordinates yet still reaches
+                // the place lookups below.
+                if ((searchInputService.Destination != null) || (searchInputService.Origin != null))
                 {
                     var _poiRepo = new POIRepository();
 
