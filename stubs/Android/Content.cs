@@ -219,6 +219,12 @@ namespace Android.Util
         public float Density { get; set; } = 3f;
     }
 
+    /// <summary>Thrown when a lifecycle override does not call through to its base.</summary>
+    public class SuperNotCalledException : System.Exception
+    {
+        public SuperNotCalledException(string message) : base(message) { }
+    }
+
     /// <summary>A layout element's attributes; names are matched by local name, namespaces ignored.</summary>
     public interface IAttributeSet
     {

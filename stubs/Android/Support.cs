@@ -22,6 +22,7 @@ namespace Android.Support.V4.App
         internal FragmentManager ChildManagerOrNull => _child;
         internal int ContainerId { get; set; }
         internal bool MenuVisible { get; private set; } = true;
+        internal bool Resumed { get; set; }
         internal Dictionary<int, int> SavedPages { get; set; }
         public FragmentActivity Activity { get; internal set; }
         public FragmentManager ChildFragmentManager => _child ?? (_child = new FragmentManager(null, this, State));
@@ -46,7 +47,7 @@ namespace Android.Support.V4.App
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
         public virtual void OnStart() { }
-        public virtual void OnResume() { }
+        public virtual void OnResume() => Resumed = true;
         public virtual void OnPause() { }
         public virtual void OnStop() { }
         public virtual void OnDestroyView() { }
@@ -270,7 +271,14 @@ namespace Android.Support.V4.App
                         f.OnStart();
                         break;
                     default:
+                        // As on Android, an OnResume that does not call through to its base fails.
+                        f.Resumed = false;
                         f.OnResume();
+                        if (!f.Resumed)
+                        {
+                            throw new Android.Util.SuperNotCalledException("Fragment " + f.GetType().Name + " did not call through to super.onResume()");
+                        }
+
                         break;
                 }
 

@@ -42,7 +42,7 @@ namespace SolroNix.Droid.Views.News
 
         public override void OnResume()
         {
-            base.OnStart();
+            base.OnResume();
             Activity.SetupActionBar(ActionBarSetupOption.ShowNavigationUpOnly);
             ViewModel.LoadItemsCommand.Execute();
         }
