@@ -85,6 +85,7 @@ namespace SolroNix.Tests
         }
 
         [Theory]
+        [InlineData(0, 0)] // no stops: nothing to draw, and the loading dialog still goes
         [InlineData(15, 3)] // the last batch holds one stop
         [InlineData(17, 3)] // the last batch starts after the seventh stop
         public void LongRouteRoadHasNoGaps(int stops, int requests)
@@ -99,6 +100,7 @@ namespace SolroNix.Tests
                 var screen = rider.Run("item listView 0");
                 Assert.Contains("Title: LONG", screen);
                 Assert.Equal(requests, log.Count("/maps/api/directions/json"));
+                Assert.DoesNotContain("Progress:", screen);
                 AssertRoadJoins(screen, RouteStops(rider, "route-long"));
             }
         }

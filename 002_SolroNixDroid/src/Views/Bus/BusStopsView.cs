@@ -83,8 +83,8 @@ namespace SolroNix.Droid.Views.Bus
             // add markers
             LatLngBounds.Builder builder = new LatLngBounds.Builder();
 
-            // Builder.Build throws when no point was included, so the camera step and the loading
-            // dialog stay inside this check.
+            // Builder.Build throws when no point was included, so the camera step stays inside
+            // this check; the loading dialog is hidden after it either way.
             if (ViewModel.Items.Count > 0)
             {
                 try
@@ -167,16 +167,16 @@ namespace SolroNix.Droid.Views.Bus
                 // 150 is the padding in pixels kept between the stop bounds and the map edge.
                 var camera = CameraUpdateFactory.NewLatLngBounds(bounds, 150);
                 _map.AnimateCamera(camera);
-
-                _userDialog.HideLoading();
             }
+
+            _userDialog.HideLoading();
         }
 
         public void OnMapReady(GoogleMap googleMap)
         {
             this._map = googleMap;
             
-            // Hidden in OnRouteReady, and only when the route has at least one stop.
+            // Hidden in OnRouteReady, with or without stops.
             _userDialog.ShowLoading("Calculating route...");
 
             // load data
