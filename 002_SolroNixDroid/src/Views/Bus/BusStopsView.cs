@@ -66,6 +66,10 @@ namespace SolroNix.Droid.Views.Bus
             //required to display Google Map correctly
             MapsInitializer.Initialize(Activity);
 
+            // The map is requested once per view, so OnMapReady loads and draws the stops once on
+            // each new map.
+            _mapView.GetMapAsync(this);
+
             var set = this.CreateBindingSet<BusStopsView, BusStopsViewModel>();
             set.Bind(((AppCompatActivity)Activity).SupportActionBar).For(v => v.Title).To(vm => vm.Title);
             set.Apply();
@@ -133,8 +137,9 @@ namespace SolroNix.Droid.Views.Bus
 
                         // A batch of one stop happens when the count is a multiple of 7 plus one.
                         // For example, 15 stops give a last batch holding only stop 14. The stop
-                        // before it is then prepended so the request has two ends.
-                        if (waypoints.Count == 1)
+                        // before it, if any, is then prepended so the request has two ends; a
+                        // route of one stop draws no road.
+                        if (waypoints.Count == 1 && startVal > 0)
                         {
                             var item = ViewModel.Items[ViewModel.Items.Count - 2];
                             waypoints.Insert(0, new LatLng(item.Latitude, item.Longitude));
@@ -145,7 +150,7 @@ namespace SolroNix.Droid.Views.Bus
                             waypoints.Insert(0, new LatLng(item.Latitude, item.Longitude));
                         }
 
-                        if (waypoints.Count > 0)
+                        if (waypoints.Count > 1)
                         {
                             // The first and last points act as origin and destination. They also
                             // stay in the waypoints list.
@@ -191,9 +196,6 @@ namespace SolroNix.Droid.Views.Bus
 
             Activity.SetupActionBar(ActionBarSetupOption.ShowNavigationUpOnly);
 
-            // The map is requested again on every resume, so OnMapReady reloads the stops and
-            // redraws them on the same map.
-            _mapView.GetMapAsync(this);
             GC.Collect();
         }
 
@@ -257,8 +259,11 @@ namespace SolroNix.Droid.Views.Bus
                         SolroNix.Core.ServiceSettings.GoogleUrl + "/maps/api/directions/json?origin={0},{1}&destination={2},{3}&waypoints={4}&key=YOUR_GOOGLE_MAPS_API_KEY",
                         origin.Latitude, origin.Longitude, destination.Latitude, destination.Longitude, waypointsCombined);
 
-                HttpClient httpClient = new HttpClient();
-                string response = await httpClient.GetStringAsync(url);
+                string response;
+                using (HttpClient httpClient = new HttpClient())
+                {
+                    response = await httpClient.GetStringAsync(url);
+                }
 
                 if (string.IsNullOrEmpty(response))
                 {
