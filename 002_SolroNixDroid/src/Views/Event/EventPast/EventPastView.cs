@@ -65,6 +65,10 @@ namespace SolroNix.Droid.Views.Event.EventPast
 			_listView.SetDrawSelectorOnTop(true);
 			_adapter = new EventPastViewAdapter(view.Context);
 			_listView.Adapter = _adapter;
+			// The pager can mark this page visible before its view exists, when LoadData has no
+			// adapter to fill; it loads now instead.
+			if (UserVisibleHint)
+				LoadData();
 			return view;
 		}
 
@@ -90,8 +94,8 @@ namespace SolroNix.Droid.Views.Event.EventPast
 
 		public async void LoadData()
 		{
-			// The setter can run before OnCreateView has created the adapter; in that case nothing
-			// is loaded.
+			// The setter can run before OnCreateView has created the adapter; in that case
+			// OnCreateView loads.
 			if (_adapter == null)
 				return;
 
@@ -106,10 +110,13 @@ namespace SolroNix.Droid.Views.Event.EventPast
                 _adapter.Items = ViewModel.Items;
                 _adapter.NotifyDataSetChanged();
 		    }
+		    catch (Exception)
+		    {
+		        // Load has reported the error; the list keeps its rows.
+		    }
 		    finally
 		    {
-                // Disposing the dialog closes it even when loading throws; the exception still
-                // propagates to the async void caller.
+                // Disposing the dialog closes it even when loading throws.
                 if (progressDialog != null)
                     progressDialog.Dispose();
 		    }
@@ -120,9 +127,16 @@ namespace SolroNix.Droid.Views.Event.EventPast
 			if (_adapter == null)
 				return;
 
-			await ViewModel.Load();
-			_adapter.Items = ViewModel.Items;
-			_adapter.NotifyDataSetChanged();
+			try
+			{
+				await ViewModel.Load();
+				_adapter.Items = ViewModel.Items;
+				_adapter.NotifyDataSetChanged();
+			}
+			catch (Exception)
+			{
+				// Load has reported the error; the list keeps its rows.
+			}
 		}
 
 		public override void OnResume()
@@ -130,6 +144,17 @@ namespace SolroNix.Droid.Views.Event.EventPast
 			base.OnResume();
 			Activity.SetupActionBar(ActionBarSetupOption.ShowNavigationDrawerOnly);
       }
+
+		/// <summary>
+		/// A page whose view is gone is not shown; when the view comes back the pager marks the page
+		/// visible again, and that loads it once.
+		/// </summary>
+		public override void OnDestroyView()
+		{
+			base.OnDestroyView();
+			base.UserVisibleHint = false;
+		}
+
 		private class EventPastViewAdapter : BaseAdapter<EventPast>
 		{
 			private readonly Context _context;
