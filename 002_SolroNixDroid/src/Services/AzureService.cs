@@ -96,12 +96,18 @@ namespace SolroNix.Droid.Services
 
         public void Logout()
         {
-            // Uses the client made by the last read of Client; if Client was never read, _client
-            // is null here.
-            _client.Logout();
-            // The held user goes too, so no later read of Client or User brings back the expired
-            // token.
+            // Uses the client made by the last read of Client, if Client was read.
+            if (_client != null)
+            {
+                _client.Logout();
+            }
+
+            // The held user and the stored id and token go too, so no later read of Client or User
+            // brings back the expired token.
             _user = null;
+            var prefs = Mvx.Resolve<ISharedPreferencesService>();
+            prefs.AuthId = string.Empty;
+            prefs.AuthToken = string.Empty;
         }
     }
 }
