@@ -35,10 +35,10 @@ namespace SolroNix.Droid
         {
             base.OnCreate(bundle);
             var metrics = Resources.DisplayMetrics;
-            // Pixel sizes are converted to dp before sampling, so the bitmap is decoded near
-            // screen size rather than at full resolution.
-            var width = BitmapHelper.ConvertPixelsToDp(metrics.WidthPixels, Resources.DisplayMetrics.Density);
-            var height = BitmapHelper.ConvertPixelsToDp(metrics.HeightPixels, Resources.DisplayMetrics.Density);
+            // The screen's pixel sizes are asked for, so the bitmap is decoded near screen size
+            // rather than at full resolution.
+            var width = metrics.WidthPixels;
+            var height = metrics.HeightPixels;
             using (var bitmap = BitmapHelper.DecodeSampledBitmapFromResource(Resources, Resource.Drawable.SplashScreen, width, height))
             {
                 // The drawable takes the bitmap before the using block disposes the managed
