@@ -51,6 +51,7 @@ namespace Android.Gms.Maps
         public void OnResume() { }
         public void OnPause() { }
         public void OnLowMemory() { }
+        public void OnSaveInstanceState(Bundle outState) { }
         public void OnDestroy() => Device.Current?.Maps.Remove(_map);
     }
 

@@ -76,6 +76,7 @@ namespace SolroNix.Droid.Views.Bus
 
         public override void OnSaveInstanceState(Bundle outState)
         {
+            _mapView.OnSaveInstanceState(outState);
             base.OnSaveInstanceState(outState);
         } 
 

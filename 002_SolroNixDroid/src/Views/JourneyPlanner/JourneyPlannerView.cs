@@ -257,6 +257,7 @@ namespace SolroNix.Droid.Views.JourneyPlanner
 
         public override void OnSaveInstanceState(Bundle outState)
         {
+            _mapView.OnSaveInstanceState(outState);
             base.OnSaveInstanceState(outState);
         }
 
