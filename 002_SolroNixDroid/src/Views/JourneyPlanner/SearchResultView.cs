@@ -199,6 +199,11 @@ namespace SolroNix.Droid.Views.JourneyPlanner
 
 			var view = this.BindingInflate(Resource.Layout.search_result, null);
 
+			// A view coming back from the back stack brings a new MapView; the old one is
+			// destroyed first.
+			if (_mapView != null) {
+				_mapView.OnDestroy();
+			}
 			_mapView = view.FindViewById<MapView>(Resource.Id.mapview);
 			// MapView needs every lifecycle call forwarded by hand, as in the overrides below.
 			_mapView.OnCreate(savedInstanceState);
