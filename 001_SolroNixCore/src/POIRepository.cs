@@ -28,13 +28,15 @@ namespace SolroNix.Core
                 // the same id is passed to more than one lookup.
                 var key = "places_" + id;
 
-                // GetOrFetchObject stores whatever the fetch returns for 24 hours from now,
-                // including an empty list when the service answered with a non-OK status, so that
-                // empty result is served until it expires.
+                // GetOrFetchObject stores whatever the fetch returns for 24 hours from now; an
+                // empty list, given when the service answered with a non-OK status, is dropped
+                // again so the next search asks the service.
                 var values = await BlobCache.LocalMachine.GetOrFetchObject<IList<GeoPlaceResult>>(key, async () =>
                 {
                    return await this.PlacesSearchAsync(id);
                 }, DateTime.Now.AddHours(24));
+                if (values.Count == 0)
+                    await BlobCache.LocalMachine.InvalidateObject<IList<GeoPlaceResult>>(key);
 
                 return values;
             }
@@ -58,7 +60,7 @@ namespace SolroNix.Core
                 // the query string; null is sent as an empty input.
                 var encodedSearchterm = Uri.EscapeDataString(searchTerm ?? string.Empty);
                 var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/place/autocomplete/json?key=YOUR_GOOGLE_API_KEY&input={0}&types=establishment&components=country:MY", encodedSearchterm);
-                var http = new System.Net.Http.HttpClient();
+                using var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;
                 if (!String.IsNullOrEmpty(json))
@@ -101,6 +103,9 @@ namespace SolroNix.Core
                 {
                    return await this.GeocodeSearchAsync(id);
                 }, DateTime.Now.AddHours(24));
+                // As with place searches, an empty list from a non-OK status is not kept.
+                if (values.Count == 0)
+                    await BlobCache.LocalMachine.InvalidateObject<IList<GeoPlaceResult>>(key);
 
                 return values;
             }
@@ -121,7 +126,7 @@ namespace SolroNix.Core
                 // key parameter is sent, so spaces, '&' or '#' in the address change the query
                 // string.
                 var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/geocode/json?address={0}&components=country:MY", searchTerm);
-                var http = new System.Net.Http.HttpClient();
+                using var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;
 
@@ -165,12 +170,14 @@ namespace SolroNix.Core
             {
                 var key = "place_" + id;
 
-                // A null detail from PlacesDetailAsync (non-OK status or empty body) is cached
-                // under this key like any other value.
+                // A null detail from PlacesDetailAsync (non-OK status or empty body) is dropped
+                // from the cache again, so the next lookup asks the service.
                 var values = await BlobCache.LocalMachine.GetOrFetchObject<GeoPlaceDetail>(key, async () =>
                 {
                    return await this.PlacesDetailAsync(id);
                 }, DateTime.Now.AddHours(24));
+                if (values == null)
+                    await BlobCache.LocalMachine.InvalidateObject<GeoPlaceDetail>(key);
 
                 return values;
             }
@@ -188,7 +195,7 @@ namespace SolroNix.Core
                 // A null id becomes an empty placeid parameter instead of throwing here.
                 var encodedSearchterm = Uri.EscapeDataString(searchTerm ?? string.Empty);
                 var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/place/details/json?key=YOUR_GOOGLE_API_KEY&placeid={0}", encodedSearchterm);
-                var http = new System.Net.Http.HttpClient();
+                using var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;
                 if (!String.IsNullOrEmpty(json))
@@ -216,15 +223,14 @@ namespace SolroNix.Core
         {
             try
             {
-                var convertedOrigin = string.Format("{0},{1}", origin.Lat, origin.Lng);
-                var convertedDestination = string.Format("{0},{1}", destination.Lat, destination.Lng);
+                var convertedOrigin = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", origin.Lat, origin.Lng);
+                var convertedDestination = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", destination.Lat, destination.Lng);
                 // Every mode other than Driving is requested as walking.
                 var convertedMode = mode == GoogleDirectionMode.Driving ? "driving" : "walking";
-                // Coordinates go through string.Format with the current culture, so a locale with
-                // a comma decimal separator would give "1,5,103,7"; the origin and destination are
-                // not escaped.
+                // Coordinates go through string.Format with the invariant culture, so 1.5 and 103.7
+                // give "1.5,103.7" whatever the locale; the origin and destination are not escaped.
                 var urlString = string.Format(ServiceSettings.GoogleUrl + "/maps/api/directions/json?origin={0}&destination={1}&mode={2}&key=YOUR_GOOGLE_API_KEY", convertedOrigin, convertedDestination , convertedMode);
-                var http = new System.Net.Http.HttpClient();
+                using var http = new System.Net.Http.HttpClient();
                 var response = await http.GetStringAsync(urlString);
                 var json = response;
                 if (!String.IsNullOrEmpty(json))

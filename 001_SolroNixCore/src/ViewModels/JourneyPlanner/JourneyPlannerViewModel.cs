@@ -76,7 +76,7 @@ namespace SolroNix.Core.ViewModels.JourneyPlanner
                 var url = ServiceSettings.BingUrl + "/REST/v1/Routes/transit?wp.0={0}&wp.1={1}&dateTime={3}&timeType=departure&routeAttributes=routePath&key={2}";
                 url = string.Format(url, oloc, dloc, "YOUR_BING_MAPS_KEY", time);
 
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var result = await client.GetStringAsync(url);
 
                 if (string.IsNullOrEmpty(result))
@@ -247,7 +247,7 @@ namespace SolroNix.Core.ViewModels.JourneyPlanner
             var url = ServiceSettings.GoogleUrl + "/maps/api/place/details/json?key=YOUR_GOOGLE_PLACES_KEY&placeid={0}";
             url = string.Format(url, encode);
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var result = await client.GetStringAsync(url);
             if (!string.IsNullOrEmpty(result))
             {
