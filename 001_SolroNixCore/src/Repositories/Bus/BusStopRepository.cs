@@ -41,9 +41,10 @@ namespace SolroNix.Core.Repositories.Bus
                     var busStops = await azureService.Client.InvokeApiAsync<IEnumerable<BusStop>>("BusStop", HttpMethod.Get, new Dictionary<string, string>());
 
                     // Unwrap makes the await also wait for the async insert; without it, only the
-                    // start of the continuation would be awaited.
+                    // start of the continuation would be awaited. Awaiting t first rethrows a failed
+                    // delete, so nothing is inserted over the old rows.
                     await
-                        DeleteAllAsync().ContinueWith(async t => { await InsertAllAsync(busStops); })
+                        DeleteAllAsync().ContinueWith(async t => { await t; await InsertAllAsync(busStops); })
                             .Unwrap();
 
                 }
