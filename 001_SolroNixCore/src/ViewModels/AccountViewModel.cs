@@ -201,9 +201,10 @@ namespace SolroNix.Core.ViewModels
                 _state = value;
                 RaisePropertyChanged(() => State);
                 Validate();
-                // Cities is rebuilt after every state change, but the current City is not cleared
-                // here.
+                // Cities is rebuilt after every state change, and a City of another state is
+                // cleared.
                 PopulateCities();
+                if (City != null && City.StateId != State.Id) City = null;
             }
         }
 

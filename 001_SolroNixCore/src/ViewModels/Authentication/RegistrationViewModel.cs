@@ -184,6 +184,7 @@ namespace SolroNix.Core.ViewModels.Authentication
                 RaisePropertyChanged(()=>State);
                 Validate();
                 PopulateCities();
+                if (City != null && City.StateId != State.Id) City = null;
             }
         }
 
@@ -215,17 +216,20 @@ namespace SolroNix.Core.ViewModels.Authentication
             }
         }
 
+        private int _citiesCall;
+
         /// <summary>
         /// async void, so callers continue before the cities arrive; Cities is cleared only after
-        /// the query returns, and overlapping calls from quick State changes can finish in any
-        /// order.
+        /// the query returns, and a call overtaken by a later one leaves Cities to that call.
         /// </summary>
         public async void PopulateCities()
         {
             var repo = new CityRepository();
+            var call = ++_citiesCall;
             // Throws if State is null, which happens when the state list is still empty at that
             // point.
             var cities = await repo.FindByStateAsync(State.Id);
+            if (call != _citiesCall) return;
             Cities.Clear();
             foreach (var city in cities)
             {
