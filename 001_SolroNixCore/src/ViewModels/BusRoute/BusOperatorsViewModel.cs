@@ -79,7 +79,7 @@ namespace SolroNix.Core.ViewModels.BusRoute
                 RaisePropertyChanged(() => SearchTerm);
 
                 // Each change to the term starts a fresh filter without awaiting it, so several
-                // searches can run at once and finish in any order.
+                // searches can run at once; only the one for the current term fills Items.
                 Refresh();
             }
         }
@@ -92,6 +92,8 @@ namespace SolroNix.Core.ViewModels.BusRoute
                 string searchTerm = SearchTerm.ToLower();
 
                 IList<BusRouteDto> result = await _repository.GetAllAsync();
+                // A search whose term was changed meanwhile leaves Items to the newer search.
+                if (searchTerm != SearchTerm.ToLower()) return;
 
                 // A blank or whitespace-only term keeps the whole unfiltered list; otherwise a
                 // route matches on a stop title, stop code or its own title, ignoring case.
