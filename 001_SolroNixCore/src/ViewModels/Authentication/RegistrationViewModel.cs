@@ -186,6 +186,7 @@ namespace SolroNix.Core.ViewModels.Authentication
                 RaisePropertyChanged(()=>State);
                 Validate();
                 PopulateCities();
+                if (City != null && City.StateId != State.Id) City = null;
             }
         }
 
