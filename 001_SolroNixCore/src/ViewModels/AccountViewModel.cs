@@ -94,7 +94,6 @@ namespace SolroNix.Core.ViewModels
             PopulateCities();
             if (Cities.Any(x => x.Id == Settings.City))
             {
-                PopulateCities();
                 _city = Cities.FirstOrDefault(x => x.Id == Settings.City);
                 if (_city != null)
                 {

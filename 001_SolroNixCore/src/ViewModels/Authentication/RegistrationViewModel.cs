@@ -83,7 +83,6 @@ namespace SolroNix.Core.ViewModels.Authentication
             PopulateCities();
             if (Cities.Any(x => x.Id == Settings.City))
             {
-                PopulateCities();
                 _city = Cities.FirstOrDefault(x => x.Id == Settings.City);
             }
             // The view is bound before Load runs, so it is told of the restored choices.
